@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using System.Net.Sockets;
+using System.ServiceModel;
+using GalbeMex.Toolbox.Database;
+using GalbeMex.Toolbox.Service.Installer;
+using Microsoft.Win32;
+using Utils = GalbeMex.Utils;
+
+namespace GalbeMex.Toolbox.Service
+{
+	[ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+	internal class RemotingServer : IRemotingServerInterface
+	{
+		private static ServiceHost remotingServiceHost;
+
+		public RemotingServer()
+		{
+			if (remotingServiceHost == null)
+			{
+				remotingServiceHost = new ServiceHost(this, new Uri("net.pipe://localhost"));
+				remotingServiceHost.AddServiceEndpoint(typeof(IRemotingServerInterface), new NetNamedPipeBinding(), "PipeReverse");
+			    remotingServiceHost.Open();
+			}
+		}
+
+		public object GetSetting(string argKey)
+		{
+			if (argKey == "CustomerId") return Utils.GetCustomerId();
+			if (argKey == "CustomerName") return Utils.GetCustomerName();
+			if (argKey == "AutoStart")
+			{
+				RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
+				return rk.GetValue("GalbeMexToolbox") != null;
+			}
+			return Properties.Settings.Default[argKey];
+		}
+
+		public void SetSetting(string argKey, object argValue)
+		{
+			if (argKey == "CustomerId")
+			{
+				Utils.SetCustomerId(argValue.ToString());
+			}
+			else if (argKey == "CustomerName")
+			{
+				Utils.SetCustomerName(argValue.ToString());
+			}
+			else if (argKey == "AutoStart")
+			{
+				bool b = (bool)argValue;
+				RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+				if (b)
+					rk.SetValue("GalbeMexToolbox", Environment.ExpandEnvironmentVariables(@"%programfiles%\GalbeMex\Toolbox\GalbeMex.Toolbox.Desktop.exe"));
+				else
+					rk.DeleteValue("GalbeMexToolbox", false);
+			}
+			else
+			{
+				Program.SetSetting(argKey, argValue);
+			}
+		}
+	}
+}

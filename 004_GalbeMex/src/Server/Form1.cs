@@ -1,0 +1,76 @@
+using System;
+using System.Drawing;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace Server
+{
+	public partial class Form1 : Form
+	{
+		private Thread receiveThread;
+		private bool stopSignal = false;
+		private Bitmap image;
+
+		public Form1()
+		{
+			InitializeComponent();
+			image = new Bitmap(51, 38);
+			receiveThread = new Thread(ReceiveThread);
+			receiveThread.Start();
+		}
+
+		private void ReceiveThread()
+		{
+			Socket serverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP);
+			serverSocket.Bind(new IPEndPoint(0,15001));
+			serverSocket.Listen(0);
+
+			Socket s = serverSocket.Accept();
+
+			var buffer = new byte[image.Width*image.Height*3];
+
+			while (!stopSignal)
+			{
+				int cPosition = 0;
+				int RemainingBytes = buffer.Length;
+				int nPacketLength;
+				do
+				{
+					nPacketLength = s.Receive(buffer, cPosition, RemainingBytes, SocketFlags.None);
+					cPosition += nPacketLength;
+					RemainingBytes -= nPacketLength;
+				} while (cPosition < buffer.Length);
+
+				lock (image)
+				{
+					int offs = 0;
+					for (int i = 0; i < image.Height; i++)
+					{
+						for (int ii = 0; ii < image.Width; ii++)
+						{
+							image.SetPixel(ii, i, Color.FromArgb(buffer[offs++], buffer[offs++], buffer[offs++]));
+						}
+					}
+				}
+			}
+			serverSocket.Close();
+			s.Close();
+		}
+
+		private void pictureBox1_Paint(object sender, PaintEventArgs e)
+		{
+			lock (image)
+			{
+				e.Graphics.DrawImage(image, 0, 0, 1024, 768);
+			}
+		}
+
+		private void timer1_Tick(object sender, EventArgs e)
+		{
+			pictureBox1.Invalidate();
+			pictureBox1.Update();
+		}
+	}
+}

@@ -7,6 +7,7 @@ using System.Threading;
 
 namespace GalbeMex.Controls
 {
+    using Thread = System.Threading.Thread;
     /// <summary>
     /// ParentControlDesigner lets other controls be placed inside this panel in the designer.
     /// </summary>

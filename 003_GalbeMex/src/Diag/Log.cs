@@ -12,6 +12,7 @@ using GalbeMex.Collections;
 using GalbeMex.LogWebService;
 
 namespace GalbeMex.Diag {
+	using Thread = System.Threading.Thread;
 	
 	public class Log {
 
@@ -103,6 +104,26 @@ namespace GalbeMex.Diag {
 			}
 		}
 
+		public static void WriteInfo(string argMessage) {
+			WriteInfo(2, argMessage, false);
+		}
+
+		public static void WriteWarning(int argLevel, string argMessage) {
+			if(h != null) h(CreateRow(GetSource(1), Type.Warning, argLevel, "    ", argMessage));
+		}
+
+		public static void WriteError(string argMessage) {
+			if(h != null) h(CreateRow(GetSource(1), Type.Error, 0, "    ", argMessage));
+		}
+
+		public static void WriteAssemblyInfo() {
+			var sb = new StringBuilder();
+			sb.AppendLine("Assemblies:");
+			foreach(var a in AppDomain.CurrentDomain.GetAssemblies())
+				sb.AppendLine("  " + a.FullName);
+			WriteInfo(2, "0003", sb.ToString(), false);
+		}
+
 		public static void WriteSystemInfo(ApplicationSettingsBase argSettings, char argProgramCode) {
 			var sb = new StringBuilder();
 			sb.Append("CommandLine='");
@@ -189,7 +210,7 @@ namespace GalbeMex.Diag {
 			b.UseDefaultWebProxy = true;
 			// Larger responses from the service are rejected by the binding.
 			b.MaxReceivedMessageSize = 1048576; // 1MB == (1024^2 = 1048576 B)
-			return new LogSoapClient(b, new EndpointAddress("http://www.logservice.example/toolbox/log.asmx"));
+			return new LogSoapClient(b, new EndpointAddress(Environment.GetEnvironmentVariable("LogWebServiceURL") ?? "http://www.logservice.example/toolbox/log.asmx"));
 		}
 
 		///////////////////////////////////////////////////////

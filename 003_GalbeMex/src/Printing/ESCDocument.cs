@@ -14,6 +14,7 @@ using iTextSharp.text.pdf;
 
 namespace GalbeMex.Printing
 {
+    using Thread = System.Threading.Thread;
 
 
 /// <summary>
@@ -640,7 +641,7 @@ public class ESCDocument
         public object Clone()
         {
             // The errors list is copied, so the snapshot does not change while parsing goes on.
-            return new Status() { code = code, percent = percent, errors = (errors.Clone() as List<string>) };
+            return new Status() { code = code, percent = percent, errors = new List<string>(errors) };
         }
     }
 

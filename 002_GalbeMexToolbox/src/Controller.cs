@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using GalbeMex.Toolbox.Database;
 using Microsoft.Win32;
-using GalbeMex.Toolbox.Utils;
 
 namespace GalbeMex.Toolbox
 {

@@ -11,7 +11,7 @@ namespace GalbeMex
     /// Machine-wide values shared by the desktop and the service process (HKLM\SOFTWARE\GalbeMex\Toolbox)
     /// and small registry and file helpers.
     /// </summary>
-    public static class Utils
+    public static partial class Utils
     {
         private const string ToolboxKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\GalbeMex\Toolbox";
 

@@ -1,5 +1,5 @@
 /*
- * Client side of a duplex WCF channel over a named pipe to the local installer service. Every
+ * Client side of a duplex WCF channel over local TCP (port 1483) to the local installer service. Every
  * method forwards to the proxy. On any exception it rebuilds the channel with Reset and tries
  * again with no limit, so a call returns only after the service has answered. The service calls
  * back into ReportChange, which raises the static ReportChangeEvent for every listener.
@@ -39,15 +39,15 @@ namespace GalbeMex.Toolbox.Installer
         /// </summary>
         private void Reset(Exception ex)
         {
-            NetNamedPipeBinding binding = new NetNamedPipeBinding();
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
             // Limits are raised to int.MaxValue (2147483647 bytes) so large package lists and
             // reports are not rejected by the 65536-byte default message size.
             binding.MaxBufferSize = int.MaxValue;
             binding.MaxReceivedMessageSize = 2147483647L;
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
 
-            // The pipe address must match the endpoint the local service listens on.
-            DuplexChannelFactory<IRemotingServerInterface> channelFactory = new DuplexChannelFactory<IRemotingServerInterface>(this, (Binding)binding, new EndpointAddress("net.pipe://localhost/GalbeMex.Toolbox.Installer"));
+            // The address must match the endpoint the local service listens on.
+            DuplexChannelFactory<IRemotingServerInterface> channelFactory = new DuplexChannelFactory<IRemotingServerInterface>(this, (Binding)binding, new EndpointAddress("net.tcp://localhost:1483/GalbeMex.Toolbox.Installer"));
             this.proxy = channelFactory.CreateChannel();
         }
 

@@ -1,11 +1,12 @@
 /*
- * Reads and writes the background service's settings through a WCF channel over a local named
- * pipe. Every call loops until it succeeds, and after any exception Reset builds a new factory and
+ * Reads and writes the background service's settings through a WCF channel over local TCP
+ * (port 1482). Every call loops until it succeeds, and after any exception Reset builds a new factory and
  * channel, so callers block until the pipe answers instead of seeing an error. The typed getters
  * fetch a raw setting through GetSetting and convert it.
  */
 using System;
 using System.ServiceModel;
+using GalbeMex.Toolbox.Installer;
 
 namespace GalbeMex.Toolbox.Service {
     public class RemotingClient : IRemotingServerInterface, IRemotingClientInterface {
@@ -20,9 +21,9 @@ namespace GalbeMex.Toolbox.Service {
         /// does not connect, and connection errors show up on the first call.
         /// </summary>
         private void Reset() {
-            NetNamedPipeBinding binding = new NetNamedPipeBinding();
-            EndpointAddress epAddress = new EndpointAddress("net.pipe://localhost/PipeReverse");
-            ChannelFactory<IRemotingServerInterface> pipeFactory = new ChannelFactory<IRemotingServerInterface>(binding, epAddress);
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            EndpointAddress epAddress = new EndpointAddress("net.tcp://localhost:1482/PipeReverse");
+            DuplexChannelFactory<IRemotingServerInterface> pipeFactory = new DuplexChannelFactory<IRemotingServerInterface>(this, binding, epAddress);
 
             this.proxy = pipeFactory.CreateChannel();
         }
@@ -55,6 +56,12 @@ namespace GalbeMex.Toolbox.Service {
                     this.Reset();
                 }
             }
+        }
+
+        /// <summary>
+        /// The settings service sends no reports.
+        /// </summary>
+        public void ReportChange(Report argReport) {
         }
 
         public bool GetSetting_UpdateAlert() {

@@ -12,6 +12,8 @@ using System.Threading;
 
 namespace GalbeMex.Toolbox.Installer.Commands
 {
+    using Thread = System.Threading.Thread;
+
     public class CopyFiles : Command
     {
         public string FileName { get; set; }

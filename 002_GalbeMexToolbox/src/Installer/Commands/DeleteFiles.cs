@@ -10,6 +10,8 @@ using System.Threading;
 
 namespace GalbeMex.Toolbox.Installer.Commands
 {
+    using Thread = System.Threading.Thread;
+
     public class DeleteFiles : Command
     {
         public string FileName { get; set; }

@@ -18,6 +18,8 @@ using GalbeMex.Diag;
 
 namespace GalbeMex.Toolbox.Installer.Commands
 {
+    using Thread = System.Threading.Thread;
+
     public class StartProcess : Command
     {
         public string FileName { get; set; }

@@ -16,6 +16,8 @@ using GalbeMex.Diag;
 
 namespace GalbeMex.Toolbox.Installer.Commands
 {
+    using Thread = System.Threading.Thread;
+
     public class StopService : Command
     {
         public string ServiceName { get; set; }

@@ -8,6 +8,8 @@ using System.Threading;
 using GalbeMex.Diag;
 
 namespace GalbeMex.Toolbox.Installer.Commands {
+    using Thread = System.Threading.Thread;
+
     public class WriteFile : Command {
         public string FilePath { get; set; }
         public string Data { get; set; }

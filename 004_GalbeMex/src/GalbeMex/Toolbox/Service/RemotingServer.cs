@@ -18,8 +18,8 @@ namespace GalbeMex.Toolbox.Service
 		{
 			if (remotingServiceHost == null)
 			{
-				remotingServiceHost = new ServiceHost(this, new Uri("net.pipe://localhost"));
-				remotingServiceHost.AddServiceEndpoint(typeof(IRemotingServerInterface), new NetNamedPipeBinding(), "PipeReverse");
+				remotingServiceHost = new ServiceHost(this, new Uri("net.tcp://localhost:1482"));
+				remotingServiceHost.AddServiceEndpoint(typeof(IRemotingServerInterface), new NetTcpBinding(SecurityMode.None), "PipeReverse");
 			    remotingServiceHost.Open();
 			}
 		}
@@ -30,7 +30,7 @@ namespace GalbeMex.Toolbox.Service
 			if (argKey == "CustomerName") return Utils.GetCustomerName();
 			if (argKey == "AutoStart")
 			{
-				RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
+				RegistryKey rk = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
 				return rk.GetValue("GalbeMexToolbox") != null;
 			}
 			return Properties.Settings.Default[argKey];
@@ -49,7 +49,7 @@ namespace GalbeMex.Toolbox.Service
 			else if (argKey == "AutoStart")
 			{
 				bool b = (bool)argValue;
-				RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+				RegistryKey rk = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
 				if (b)
 					rk.SetValue("GalbeMexToolbox", Environment.ExpandEnvironmentVariables(@"%programfiles%\GalbeMex\Toolbox\GalbeMex.Toolbox.Desktop.exe"));
 				else

@@ -14,6 +14,8 @@ using Utils = GalbeMex.Utils;
 
 namespace GalbeMex.Toolbox.Service
 {
+	using Thread = System.Threading.Thread;
+
 	internal class Service : ServiceBase
 	{
 		private bool stopSignal = false;

@@ -13,7 +13,7 @@ using System.Xml.Serialization;
 namespace GalbeMex.Toolbox.Service.Installer
 {
     [ServiceBehaviorAttribute(InstanceContextMode = InstanceContextMode.PerSession)]
-    class RemotingServer : IRemotingServerInterface
+    class RemotingServer : GalbeMex.Toolbox.Installer.IRemotingServerInterface
     {
         private static Dictionary<Guid, WorkerThread> workerThreads = new Dictionary<Guid, WorkerThread>();
         private static Dictionary<Guid, Report> reports = new Dictionary<Guid, Report>();
@@ -35,10 +35,13 @@ namespace GalbeMex.Toolbox.Service.Installer
             // first we check for the service host if is not then we create it
             if (remotingServiceHost == null)
             {
-                remotingServiceHost = new ServiceHost(typeof(RemotingServer), new Uri("net.pipe://localhost"));
+                remotingServiceHost = new ServiceHost(typeof(RemotingServer), new Uri("net.tcp://localhost:1483"));
 
-                NetNamedPipeBinding binding = new NetNamedPipeBinding();
-                remotingServiceHost.AddServiceEndpoint(typeof(IRemotingServerInterface), binding, "GalbeMex.Toolbox.Installer");
+                NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+                binding.MaxBufferSize = int.MaxValue;
+                binding.MaxReceivedMessageSize = int.MaxValue;
+                binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
+                remotingServiceHost.AddServiceEndpoint(typeof(GalbeMex.Toolbox.Installer.IRemotingServerInterface), binding, "GalbeMex.Toolbox.Installer");
                 remotingServiceHost.Open();
             }
         }

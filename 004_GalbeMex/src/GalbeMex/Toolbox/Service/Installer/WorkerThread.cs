@@ -8,7 +8,6 @@ using System.Net;
 using System.Xml;
 using System.Xml.Serialization;
 using GalbeMex.Diag;
-using GalbeMex.Reflection;
 using GalbeMex.Toolbox.Database;
 using GalbeMex.Toolbox.Installer;
 
@@ -29,7 +28,6 @@ namespace GalbeMex.Toolbox.Service.Installer {
 
 		public readonly Guid ID;
 		private Modes mode;
-		private bool stopSignal;
 		public readonly StorePackage package;
 		public readonly string PackageName;
 		public readonly Report report;
@@ -55,7 +53,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (argForce || lastReportPublish.Year == 1 || (DateTime.Now - lastReportPublish).TotalSeconds > 1) {
 				lastReportPublish = DateTime.Now;
 				installerRemotingServer.PublishReportChange(report);
-				if (report.Status == Report.StatusEnum.Hiba || report.Status == Report.StatusEnum.Ok)
+				if (report.Status == Report.StatusEnum.Error || report.Status == Report.StatusEnum.Finished)
 					SendReport();
 			}
 		}
@@ -81,8 +79,8 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			} catch (Exception ex) {
 				reportRow.AddMessage("Hiba: " + ex.ToString());
 				reportRow.Ended = DateTime.Now;
-				reportRow.Status = Report.Row.StatusEnum.Hiba;
-				report.Status = Report.StatusEnum.Hiba;
+				reportRow.Status = Report.Row.StatusEnum.Error;
+				report.Status = Report.StatusEnum.Error;
 				PublishReportChange(true);
 				return true;
 			}
@@ -107,9 +105,9 @@ namespace GalbeMex.Toolbox.Service.Installer {
 				}
 			} catch (Exception ex) {
 				reportRow.AddMessage("Hiba: " + ex.ToString());
-				reportRow.Status = Report.Row.StatusEnum.Hiba;
+				reportRow.Status = Report.Row.StatusEnum.Error;
 				reportRow.Ended = DateTime.Now;
-				report.Status = Report.StatusEnum.Hiba;
+				report.Status = Report.StatusEnum.Error;
 				PublishReportChange(true);
 				return true;
 			}
@@ -125,9 +123,9 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			string packageDescriptorFile = argDirectory + argFileName;
 			if (!File.Exists(packageDescriptorFile)) {
 				reportRow.AddMessage("Hiba: A " + argFileName + " fájl nem található a csomagban!");
-				reportRow.Status = Report.Row.StatusEnum.Hiba;
+				reportRow.Status = Report.Row.StatusEnum.Error;
 				reportRow.Ended = DateTime.Now;
-				report.Status = Report.StatusEnum.Hiba;
+				report.Status = Report.StatusEnum.Error;
 				PublishReportChange(true);
 				return true;
 			}
@@ -148,9 +146,9 @@ namespace GalbeMex.Toolbox.Service.Installer {
 				}
 			} catch (Exception ex) {
 				reportRow.AddMessage("Hiba: " + ex.ToString());
-				reportRow.Status = Report.Row.StatusEnum.Hiba;
+				reportRow.Status = Report.Row.StatusEnum.Error;
 				reportRow.Ended = DateTime.Now;
-				report.Status = Report.StatusEnum.Hiba;
+				report.Status = Report.StatusEnum.Error;
 				PublishReportChange(true);
 				return true;
 			}
@@ -158,7 +156,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 		}
 
 		private bool UpdatePackagesXml(bool argRemove) {
-			if (report.Status == Report.StatusEnum.Folyamatban) {
+			if (report.Status == Report.StatusEnum.InProgress) {
 				reportRow = new Report.Row();
 				report.Rows.Add(reportRow);
 				reportRow.Description = "A packages.xml fájl frissítése.";
@@ -201,8 +199,8 @@ namespace GalbeMex.Toolbox.Service.Installer {
 				} catch (Exception ex) {
 					reportRow.AddMessage("Hiba: " + ex.ToString());
 					reportRow.Ended = DateTime.Now;
-					reportRow.Status = Report.Row.StatusEnum.Hiba;
-					report.Status = Report.StatusEnum.Hiba;
+					reportRow.Status = Report.Row.StatusEnum.Error;
+					report.Status = Report.StatusEnum.Error;
 					PublishReportChange(true);
 					return true;
 				}
@@ -220,8 +218,8 @@ namespace GalbeMex.Toolbox.Service.Installer {
 		private void ExecuteCommands() {
 			foreach (Command command in script.Commands) {
 				Report.Row rr = command.Do(packageFilesDirectory, this.report, this.environmentVariables, () => { this.PublishReportChange(false); });
-				if (rr.Status == Report.Row.StatusEnum.Hiba) {
-					report.Status = Report.StatusEnum.Hiba;
+				if (rr.Status == Report.Row.StatusEnum.Error) {
+					report.Status = Report.StatusEnum.Error;
 					PublishReportChange(true);
 					break;
 				} else {
@@ -318,7 +316,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (DownloadPackage())
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -330,7 +328,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (UnpackPackage())
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -343,7 +341,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (ReadScript(fileName, packageDirectory))
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -370,7 +368,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (ReadScript(fileName, Environment.ExpandEnvironmentVariables(@"%programfiles%\GalbeMex\Toolbox\Installer\")))
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -391,7 +389,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (DownloadPackage())
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -403,7 +401,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (UnpackPackage())
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -416,7 +414,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (ReadScript(fileName, packageDirectory))
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -441,7 +439,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (DownloadPackage())
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -453,7 +451,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (UnpackPackage())
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -466,7 +464,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			if (ReadScript(fileName, packageDirectory))
 				return;
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
 			PublishReportChange(false);
 
@@ -489,7 +487,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 		}
 
 		protected override void OnRun() {
-			report.Status = Report.StatusEnum.Folyamatban;
+			report.Status = Report.StatusEnum.InProgress;
 			switch (mode) {
 				case Modes.Install:
 					DoInstall();
@@ -508,10 +506,10 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			}
 
 			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Ok;
+			reportRow.Status = Report.Row.StatusEnum.Finished;
 			reportRow.Percent = 100;
-			if (report.Status == Report.StatusEnum.Folyamatban)
-				report.Status = Report.StatusEnum.Ok;
+			if (report.Status == Report.StatusEnum.InProgress)
+				report.Status = Report.StatusEnum.Finished;
 			PublishReportChange(true);
 			installerRemotingServer.RemoveWorkerThread(this.ID);
 		}

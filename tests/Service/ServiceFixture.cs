@@ -1,0 +1,54 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace GalbeMex.Tests.Service
+{
+    /// <summary>
+    /// Starts the update server (python3's http.server on tests/data/updates) and the toolbox
+    /// service in this process, with %programfiles% in a temp folder.
+    /// </summary>
+    public class ServiceFixture : IDisposable
+    {
+        public const string UpdateServerUrl = "http://127.0.0.1:8780/";
+        public readonly string ProgramFiles = Path.Combine(Path.GetTempPath(), "pf_" + Guid.NewGuid().ToString("N"));
+        public readonly GalbeMex.Toolbox.Service.RemotingClient Settings;
+        public readonly GalbeMex.Toolbox.Installer.RemotingClient Installer;
+        private readonly Process updateServer;
+        private readonly GalbeMex.Toolbox.Service.Service service;
+
+        public static string RepositoryFile(string argPath)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "GalbeMex.sln"))) dir = Path.GetDirectoryName(dir);
+            return Path.Combine(dir, argPath);
+        }
+
+        public ServiceFixture()
+        {
+            Directory.CreateDirectory(ProgramFiles);
+            Environment.SetEnvironmentVariable("programfiles", ProgramFiles);
+            Environment.SetEnvironmentVariable("temp", Path.GetTempPath());
+            updateServer = Process.Start(new ProcessStartInfo("python3", "-m http.server 8780 --bind 127.0.0.1 --directory " + RepositoryFile("tests/data/updates")) { UseShellExecute = false, RedirectStandardError = true });
+            service = new GalbeMex.Toolbox.Service.Service();
+            service.Start(new string[0]);
+            Settings = new GalbeMex.Toolbox.Service.RemotingClient();
+            Installer = new GalbeMex.Toolbox.Installer.RemotingClient();
+            Settings.SetSetting("UpdaterServerURL", UpdateServerUrl);
+            Settings.SetSetting("CustomerId", "");
+            System.Threading.Thread.Sleep(500);
+        }
+
+        public void Dispose()
+        {
+            service.Stop2();
+            if (!updateServer.HasExited) updateServer.Kill();
+        }
+    }
+
+    [CollectionDefinition("Service")]
+    public class ServiceCollection : ICollectionFixture<ServiceFixture>
+    {
+    }
+}

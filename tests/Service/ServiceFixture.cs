@@ -16,7 +16,7 @@ namespace GalbeMex.Tests.Service
         public readonly GalbeMex.Toolbox.Service.RemotingClient Settings;
         public readonly GalbeMex.Toolbox.Installer.RemotingClient Installer;
         private readonly Process updateServer;
-        private readonly GalbeMex.Toolbox.Service.Service service;
+        internal readonly GalbeMex.Toolbox.Service.Service Service;
 
         public static string RepositoryFile(string argPath)
         {
@@ -31,8 +31,10 @@ namespace GalbeMex.Tests.Service
             Environment.SetEnvironmentVariable("programfiles", ProgramFiles);
             Environment.SetEnvironmentVariable("temp", Path.GetTempPath());
             updateServer = Process.Start(new ProcessStartInfo("python3", "-m http.server 8780 --bind 127.0.0.1 --directory " + RepositoryFile("tests/data/updates")) { UseShellExecute = false, RedirectStandardError = true });
-            service = new GalbeMex.Toolbox.Service.Service();
-            service.Start(new string[0]);
+            // As the service's Program does at start; it also loads every setting before one is saved.
+            GalbeMex.Diag.Log.WriteSystemInfo(GalbeMex.Toolbox.Service.Properties.Settings.Default, 't');
+            Service = new GalbeMex.Toolbox.Service.Service();
+            Service.Start(new string[0]);
             Settings = new GalbeMex.Toolbox.Service.RemotingClient();
             Installer = new GalbeMex.Toolbox.Installer.RemotingClient();
             Settings.SetSetting("UpdaterServerURL", UpdateServerUrl);
@@ -42,7 +44,7 @@ namespace GalbeMex.Tests.Service
 
         public void Dispose()
         {
-            service.Stop2();
+            Service.Stop2();
             if (!updateServer.HasExited) updateServer.Kill();
         }
     }

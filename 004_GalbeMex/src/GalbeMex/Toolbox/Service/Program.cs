@@ -22,6 +22,9 @@ namespace GalbeMex.Toolbox.Service {
 			} catch (Exception ex) {
 				Log.WriteWarning(0, "Hiba a beállítás tárolása közben: " + ex.ToString());
 			}
+			// Mono writes a value still at its default as empty text: set again, each is written as it is.
+			foreach (System.Configuration.SettingsPropertyValue value in Properties.Settings.Default.PropertyValues)
+				value.PropertyValue = value.PropertyValue;
 			Properties.Settings.Default.Save();
 		}
 

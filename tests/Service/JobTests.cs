@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GalbeMex.Toolbox.Database;
+using GalbeMex.Toolbox.Installer;
+using Xunit;
+
+namespace GalbeMex.Tests.Service
+{
+    [Collection("Service")]
+    public class JobTests
+    {
+        private readonly ServiceFixture fixture;
+
+        public JobTests(ServiceFixture argFixture)
+        {
+            fixture = argFixture;
+        }
+
+        /// <summary>
+        /// Starts a job through the installer client and waits for its report to end, as the
+        /// desktop's wizard does: subscribed, through ReportChange.
+        /// </summary>
+        private Report RunJob(Func<RemotingClient, Guid> argStart)
+        {
+            var reports = new List<Report>();
+            var done = new System.Threading.ManualResetEvent(false);
+            RemotingClient.ReportChangeEventHandler handler = r =>
+            {
+                lock (reports) reports.Add(r);
+                if (r.Status == Report.StatusEnum.Finished || r.Status == Report.StatusEnum.Error) done.Set();
+            };
+            RemotingClient.ReportChangeEvent += handler;
+            try
+            {
+                fixture.Installer.SubscribeReportChange();
+                argStart(fixture.Installer);
+                Assert.True(done.WaitOne(60000), "the report did not end");
+                System.Threading.Thread.Sleep(300);
+                return reports.Last();
+            }
+            finally
+            {
+                fixture.Installer.UnsubscribeReportChange();
+                RemotingClient.ReportChangeEvent -= handler;
+            }
+        }
+
+        private string Installed(string argPath)
+        {
+            string path = Path.Combine(fixture.ProgramFiles, argPath);
+            return File.Exists(path) ? File.ReadAllText(path).Trim() : null;
+        }
+
+        private StorePackage Package(List<StorePackage> argList, string argSoftwareName)
+        {
+            return argList.Single(p => p.SoftwareName == argSoftwareName);
+        }
+
+        [Fact]
+        public void PackagesAreInstalledUpdatedRepairedAndUninstalled()
+        {
+            var hello = Package(fixture.Installer.GetInstallablePackages(), "Hello");
+            Report report = RunJob(c => c.StartInstall(hello));
+            Assert.Equal(Report.StatusEnum.Finished, report.Status);
+            Assert.All(report.Rows, r => Assert.Equal(100f, r.Percent));
+            Assert.Contains(report.Rows, r => r.Description == "Fájlok másolása" && r.Status == Report.Row.StatusEnum.Finished);
+            Assert.Equal("Hello 1.0", Installed("Hello/hello.txt"));
+            Assert.Equal("1.0.0.0", Installed("Hello/installed.txt"));
+            Assert.Equal("1.0.0.0", Package(fixture.Installer.GetUninstallablePackages(), "Hello").Version.ToString());
+            Assert.DoesNotContain(fixture.Installer.GetInstallablePackages(), p => p.SoftwareName == "Hello");
+            Assert.Empty(fixture.Installer.GetUpdateablePackages(true));
+            Assert.Contains("<SoftwareName>Hello</SoftwareName>", LocalUpdateServerGet("/packages.xml"));
+            Assert.StartsWith("HTTP/1.1 404", LocalUpdateServerGet("/missing.xml"));
+            Assert.StartsWith("HTTP/1.1 404", LocalUpdateServerGet("/../../../../../../etc/hostname"));
+
+            fixture.Settings.SetSetting("CustomerId", "12345678-1-42");
+            try
+            {
+                var update = Package(fixture.Installer.GetUpdateablePackages(true), "Hello");
+                Assert.Equal("1.1.0.0", update.Version.ToString());
+                Assert.Equal(Report.StatusEnum.Finished, RunJob(c => c.StartUpdate(update)).Status);
+                Assert.Equal("Hello 1.1", Installed("Hello/hello.txt"));
+                Assert.Equal("1.1.0.0", Installed("Hello/updated.txt"));
+                Assert.Empty(fixture.Installer.GetUpdateablePackages(true));
+
+                File.Delete(Path.Combine(fixture.ProgramFiles, "Hello/news.txt"));
+                var repair = Package(fixture.Installer.GetRepairablePackages(), "Hello");
+                Assert.Equal(Report.StatusEnum.Finished, RunJob(c => c.StartRepair(update)).Status);
+                Assert.Equal("new in 1.1", Installed("Hello/news.txt"));
+                Assert.Equal("1.1.0.0", Installed("Hello/repaired.txt"));
+            }
+            finally
+            {
+                fixture.Settings.SetSetting("CustomerId", "");
+            }
+
+            var installed = Package(fixture.Installer.GetUninstallablePackages(), "Hello");
+            Assert.Equal(Report.StatusEnum.Finished, RunJob(c => c.StartUninstall(installed)).Status);
+            Assert.False(Directory.Exists(Path.Combine(fixture.ProgramFiles, "Hello")));
+            Assert.DoesNotContain(fixture.Installer.GetUninstallablePackages(), p => p.SoftwareName == "Hello");
+        }
+
+        private static string LocalUpdateServerGet(string argPath)
+        {
+            using (var client = new System.Net.Sockets.TcpClient("127.0.0.1", 1480))
+            {
+                var stream = client.GetStream();
+                byte[] request = System.Text.Encoding.ASCII.GetBytes("GET " + argPath + " HTTP/1.1\r\nHost: localhost\r\nConnection: close\r\n\r\n");
+                stream.Write(request, 0, request.Length);
+                return new StreamReader(stream).ReadToEnd();
+            }
+        }
+
+        [Fact]
+        public void TheMainThreadsUpdateStartsAutoUpdatesAndElseFlagsAnUpdate()
+        {
+            var hello = Package(fixture.Installer.GetInstallablePackages(), "Hello");
+            Assert.Equal(Report.StatusEnum.Finished, RunJob(c => c.StartInstall(hello)).Status);
+            var update = typeof(GalbeMex.Toolbox.Service.Service).GetMethod("Update", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            fixture.Settings.SetSetting("CustomerId", "12345678-1-42");
+            try
+            {
+                fixture.Settings.SetSetting("AutoUpdates", "");
+                update.Invoke(fixture.Service, null);
+                Assert.True(fixture.Installer.GetIsUpdateAvailable());
+                Assert.False(fixture.Installer.IsWorkInProgress());
+                Assert.True(fixture.Installer.GetNextUpdateDateTime() > DateTime.Now.AddMinutes(10));
+
+                fixture.Settings.SetSetting("AutoUpdates", "1");
+                Report report = RunJob(c =>
+                {
+                    update.Invoke(fixture.Service, null);
+                    Assert.True(c.GetIsAutoUpdateInProgress());
+                    return Guid.Empty;
+                });
+                Assert.True(report.Status == Report.StatusEnum.Finished, string.Join("\n", report.Rows.SelectMany(r => r.Messages).Select(m => m.Text)));
+                Assert.Equal("Hello 1.1", Installed("Hello/hello.txt"));
+            }
+            finally
+            {
+                fixture.Settings.SetSetting("AutoUpdates", "");
+                fixture.Settings.SetSetting("CustomerId", "");
+            }
+            var installed = Package(fixture.Installer.GetUninstallablePackages(), "Hello");
+            Assert.Equal(Report.StatusEnum.Finished, RunJob(c => c.StartUninstall(installed)).Status);
+        }
+
+        [Fact]
+        public void AFailingCommandEndsTheReportInErrorAndStopsTheScript()
+        {
+            var broken = Package(fixture.Installer.GetInstallablePackages(), "Broken");
+            Report report = RunJob(c => c.StartInstall(broken));
+            Assert.Equal(Report.StatusEnum.Error, report.Status);
+            Assert.Contains(report.Rows, r => r.Status == Report.Row.StatusEnum.Error && r.Description == "Régi fájlok törlése");
+            Assert.Null(Installed("Broken/installed.txt"));
+            Assert.DoesNotContain(fixture.Installer.GetUninstallablePackages(), p => p.SoftwareName == "Broken");
+        }
+    }
+}

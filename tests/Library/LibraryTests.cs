@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using GalbeMex.Collections;
 using GalbeMex.Diag;
@@ -27,6 +28,26 @@ namespace GalbeMex.Tests.Library
             Assert.Equal("Info", fields[4]);
             Assert.Equal("first\\trow", fields[6]);
             Assert.Contains("FileWriterWritesARowToTheFile", fields[3]);
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void WebServiceWriterRegistersTheComputerAndSendsRows()
+        {
+            string message = "row " + Guid.NewGuid();
+            LogServiceStandIn.Read("");
+            using (var writer = new Log.WebServiceWriter())
+            {
+                Log.WriteEventHandler handler = writer.Write;
+                Log.WriteEvent += handler;
+                Log.WriteWarning(3, message, false);
+                Log.WriteEvent -= handler;
+                for (int i = 0; i < 100 && !LogServiceStandIn.Read("log.txt").Contains(message); i++) Thread.Sleep(100);
+            }
+            string computer = Utils.GetComputerGuidString();
+            Assert.Contains("\t" + computer + "\t" + Utils.GetFQDN(), LogServiceStandIn.Read("computers.txt"));
+            string row = LogServiceStandIn.Read("log.txt").Split('\n').Single(l => l.Contains(message));
+            Assert.Equal(new[] { computer, "1", "3" }, row.Split('\t').Where((f, i) => i == 1 || i == 4 || i == 5));
         }
 
         [Fact]

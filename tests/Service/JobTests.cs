@@ -47,6 +47,19 @@ namespace GalbeMex.Tests.Service
             }
         }
 
+        /// <summary>
+        /// The file name and text of the report that the log web service stand-in received.
+        /// </summary>
+        private static string SentReport(Guid argReport)
+        {
+            string reports = Path.Combine(Library.LogServiceStandIn.Folder, "reports", GalbeMex.Utils.GetComputerGuidString());
+            for (int i = 0; i < 50; i++, System.Threading.Thread.Sleep(100))
+                foreach (string file in Directory.Exists(reports) ? Directory.GetFiles(reports, "*.report.xml") : new string[0])
+                    if (File.ReadAllText(file).Contains(argReport.ToString()))
+                        return file + "\n" + File.ReadAllText(file);
+            return "";
+        }
+
         private string Installed(string argPath)
         {
             string path = Path.Combine(fixture.ProgramFiles, argPath);
@@ -68,6 +81,9 @@ namespace GalbeMex.Tests.Service
             Assert.Contains(report.Rows, r => r.Description == "Fájlok másolása" && r.Status == Report.Row.StatusEnum.Finished);
             Assert.Equal("Hello 1.0", Installed("Hello/hello.txt"));
             Assert.Equal("1.0.0.0", Installed("Hello/installed.txt"));
+            string sent = SentReport(report.Guid);
+            Assert.StartsWith("<Status>Finished</Status>", sent.Substring(sent.LastIndexOf("<Status>")));
+            Assert.Contains("<SoftwareName>Hello</SoftwareName>", File.ReadAllText(sent.Substring(0, sent.IndexOf('\n')).Replace(".report.", ".packages.")));
             Assert.Equal("1.0.0.0", Package(fixture.Installer.GetUninstallablePackages(), "Hello").Version.ToString());
             Assert.DoesNotContain(fixture.Installer.GetInstallablePackages(), p => p.SoftwareName == "Hello");
             Assert.Empty(fixture.Installer.GetUpdateablePackages(true));

@@ -30,6 +30,7 @@ namespace GalbeMex.Tests.Service
             Directory.CreateDirectory(ProgramFiles);
             Environment.SetEnvironmentVariable("programfiles", ProgramFiles);
             Environment.SetEnvironmentVariable("temp", Path.GetTempPath());
+            Library.LogServiceStandIn.Read("");
             updateServer = Process.Start(new ProcessStartInfo("python3", "-m http.server 8780 --bind 127.0.0.1 --directory " + RepositoryFile("tests/data/updates")) { UseShellExecute = false, RedirectStandardError = true });
             // As the service's Program does at start; it also loads every setting before one is saved.
             GalbeMex.Diag.Log.WriteSystemInfo(GalbeMex.Toolbox.Service.Properties.Settings.Default, 't');

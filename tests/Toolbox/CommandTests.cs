@@ -134,6 +134,18 @@ namespace GalbeMex.Tests.Toolbox
         }
 
         [Fact]
+        public void InstallComDllsHandsEachFileToRegsvr32()
+        {
+            string system = GalbeMex.Tests.Service.ServiceFixture.RepositoryFile("stubs/system");
+            File.Delete(Path.Combine(system, "registered.txt"));
+            var command = new InstallComDlls();
+            command.Files.Add(Path.Combine(dir, "a.dll"));
+            command.Files.Add(Path.Combine(dir, "b.dll"));
+            Assert.Equal(Report.Row.StatusEnum.Finished, Run(command, new Dictionary<string, string> { { "system", system } }).Status);
+            Assert.Equal(new[] { "/s " + Path.Combine(dir, "a.dll"), "/s " + Path.Combine(dir, "b.dll") }, File.ReadAllLines(Path.Combine(system, "registered.txt")));
+        }
+
+        [Fact]
         public void CreateIconSavesTheShortcut()
         {
             string link = Path.Combine(dir, "Toolbox.lnk");

@@ -1,11 +1,10 @@
-namespace GalbeMex.Toolbox.Desktop {
     using System.Diagnostics;
     using System.ServiceModel;
 
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    public partial class DesktopClient : System.ServiceModel.ClientBase<GalbeMex.Toolbox.Desktop.Desktop>, GalbeMex.Toolbox.Desktop.Desktop {
+    public partial class DesktopClient : System.ServiceModel.ClientBase<Desktop>, Desktop {
         
         public DesktopClient() {
         }
@@ -106,4 +105,3 @@ namespace GalbeMex.Toolbox.Desktop {
             base.Channel.UpdateLicences();
         }
     }
-}

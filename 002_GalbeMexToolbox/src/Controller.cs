@@ -6,7 +6,7 @@ using GalbeMex.Toolbox.Installer;
 using System.ServiceProcess;
 using System.Windows.Forms;
 using System.Diagnostics;
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using Microsoft.Win32;
 
 namespace GalbeMex.Toolbox

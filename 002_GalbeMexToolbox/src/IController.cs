@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using Microsoft.Win32;
 using System.Windows.Forms;
 

@@ -1,4 +1,4 @@
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using GalbeMex.Toolbox.Service.Installer;
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using GalbeMex.Toolbox.Installer;
 using Xunit;
 

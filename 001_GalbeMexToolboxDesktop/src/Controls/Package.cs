@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
 using System.Net;
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using GalbeMex.Toolbox.Desktop.Forms;
 
 namespace GalbeMex.Toolbox.Desktop.Controls

@@ -11,150 +11,169 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
-namespace GalbeMex.Toolbox.Database
+namespace GalbeMex.Toolbox
 {
-    [DataContract(Namespace = "http://database.toolbox.example")]
-    [KnownType(typeof(ClientPackage))]
-    [KnownType(typeof(EditorPackage))]
-    [XmlInclude(typeof(ClientPackage))]
-    public class StorePackage
+    /// <summary>
+    /// The toolbox's data types, and the readers of the installer's XML files into package lists.
+    /// </summary>
+    public class Database
     {
-        [DataMember] public string Name { get; set; }
-        [DataMember] public string GroupName { get; set; }
-        [DataMember] public string SoftwareName { get; set; }
-        [DataMember] public int SoftwareId { get; set; }
-        [DataMember] public GalbeMex.Version Version { get; set; }
-        [DataMember] public int Type { get; set; }
-        [DataMember] public bool Hidden { get; set; }
-        [DataMember] public bool Exclusive { get; set; }
-        [DataMember] public bool Automatic { get; set; }
-
         /// <summary>
-        /// The update server's catalogue ({CustomerId}.xml, public.xml) as a package list.
+        /// packages.xml, the installed packages of this computer, read from its file.
         /// </summary>
+        public static List<ClientPackage> ClientXmlToClientPackageXml(string argFileName)
+        {
+            return ClientPackage.ClientXmlToClientPackageXmlFromString(File.ReadAllText(argFileName));
+        }
+
         public static List<StorePackage> ClientXmlToStorePackageXmlFromString(string argXml)
         {
-            using (var reader = new StringReader(argXml))
-                return (List<StorePackage>)new XmlSerializer(typeof(List<StorePackage>)).Deserialize(reader);
+            return StorePackage.ClientXmlToStorePackageXmlFromString(argXml);
         }
-    }
-
-    [DataContract(Namespace = "http://database.toolbox.example")]
-    public class ClientPackage : StorePackage
-    {
-        [DataMember] public DateTime Installed { get; set; }
-
-        /// <summary>
-        /// packages.xml, the installed packages of this computer, as a package list.
-        /// </summary>
-        public static List<ClientPackage> ClientXmlToClientPackageXmlFromString(string argXml)
-        {
-            using (var reader = new StringReader(argXml))
-                return (List<ClientPackage>)new XmlSerializer(typeof(List<ClientPackage>)).Deserialize(reader);
-        }
-
-        /// <summary>
-        /// Drops entries without a name and keeps one entry a software: the newest version.
-        /// </summary>
-        public static void RepairClientPackageList(List<ClientPackage> argPackages)
-        {
-            argPackages.RemoveAll(p => p == null || string.IsNullOrEmpty(p.Name));
-            foreach (var group in argPackages.GroupBy(p => p.SoftwareId).ToList())
-            {
-                var newest = group.Aggregate((a, b) => b.Version > a.Version ? b : a);
-                argPackages.RemoveAll(p => p.SoftwareId == group.Key && p != newest);
-            }
-        }
-    }
-
-    [DataContract(Namespace = "http://database.toolbox.example")]
-    public class EditorPackage : StorePackage
-    {
-        [DataMember] public int Id { get; set; }
-        [DataMember] public int Status { get; set; }
-        [DataMember] public string Comment { get; set; }
-        [DataMember] public string VersionInfo { get; set; }
-        [DataMember] public string InstallXml { get; set; }
-        [DataMember] public string UninstallXml { get; set; }
-        [DataMember] public string UpdateXml { get; set; }
-        [DataMember] public DateTime Modified { get; set; }
-        [DataMember] public List<File> Files { get; set; } = new List<File>();
-        [DataMember] public Software Software { get; set; }
 
         [DataContract(Namespace = "http://database.toolbox.example")]
-        public class File
+        [KnownType(typeof(ClientPackage))]
+        [KnownType(typeof(EditorPackage))]
+        [XmlInclude(typeof(ClientPackage))]
+        public class StorePackage
+        {
+            [DataMember] public string Name { get; set; }
+            [DataMember] public string GroupName { get; set; }
+            [DataMember] public string SoftwareName { get; set; }
+            [DataMember] public int SoftwareId { get; set; }
+            [DataMember] public GalbeMex.Version Version { get; set; }
+            [DataMember] public int Type { get; set; }
+            [DataMember] public bool Hidden { get; set; }
+            [DataMember] public bool Exclusive { get; set; }
+            [DataMember] public bool Automatic { get; set; }
+
+            /// <summary>
+            /// The update server's catalogue ({CustomerId}.xml, public.xml) as a package list.
+            /// </summary>
+            public static List<StorePackage> ClientXmlToStorePackageXmlFromString(string argXml)
+            {
+                using (var reader = new StringReader(argXml))
+                    return (List<StorePackage>)new XmlSerializer(typeof(List<StorePackage>)).Deserialize(reader);
+            }
+        }
+
+        [DataContract(Namespace = "http://database.toolbox.example")]
+        public class ClientPackage : StorePackage
+        {
+            [DataMember] public DateTime Installed { get; set; }
+
+            /// <summary>
+            /// packages.xml, the installed packages of this computer, as a package list.
+            /// </summary>
+            public static List<ClientPackage> ClientXmlToClientPackageXmlFromString(string argXml)
+            {
+                using (var reader = new StringReader(argXml))
+                    return (List<ClientPackage>)new XmlSerializer(typeof(List<ClientPackage>)).Deserialize(reader);
+            }
+
+            /// <summary>
+            /// Drops entries without a name and keeps one entry a software: the newest version.
+            /// </summary>
+            public static void RepairClientPackageList(List<ClientPackage> argPackages)
+            {
+                argPackages.RemoveAll(p => p == null || string.IsNullOrEmpty(p.Name));
+                foreach (var group in argPackages.GroupBy(p => p.SoftwareId).ToList())
+                {
+                    var newest = group.Aggregate((a, b) => b.Version > a.Version ? b : a);
+                    argPackages.RemoveAll(p => p.SoftwareId == group.Key && p != newest);
+                }
+            }
+        }
+
+        [DataContract(Namespace = "http://database.toolbox.example")]
+        public class EditorPackage : StorePackage
         {
             [DataMember] public int Id { get; set; }
-            [DataMember] public string PackageFileName { get; set; }
-            [DataMember] public string ComputerFileName { get; set; }
-            [DataMember] public DateTime PackageFileDateTime { get; set; }
-            [DataMember] public long PackageFileSize { get; set; }
-            [DataMember] public string PackageFileHash { get; set; }
+            [DataMember] public int Status { get; set; }
+            [DataMember] public string Comment { get; set; }
+            [DataMember] public string VersionInfo { get; set; }
+            [DataMember] public string InstallXml { get; set; }
+            [DataMember] public string UninstallXml { get; set; }
+            [DataMember] public string UpdateXml { get; set; }
+            [DataMember] public DateTime Modified { get; set; }
+            [DataMember] public List<File> Files { get; set; } = new List<File>();
+            [DataMember] public Software Software { get; set; }
+
+            [DataContract(Namespace = "http://database.toolbox.example")]
+            public class File
+            {
+                [DataMember] public int Id { get; set; }
+                [DataMember] public string PackageFileName { get; set; }
+                [DataMember] public string ComputerFileName { get; set; }
+                [DataMember] public DateTime PackageFileDateTime { get; set; }
+                [DataMember] public long PackageFileSize { get; set; }
+                [DataMember] public string PackageFileHash { get; set; }
+            }
         }
-    }
 
-    [DataContract(Namespace = "http://database.toolbox.example")]
-    public class SoftwareGroup
-    {
-        [DataMember] public int Id { get; set; }
-        [DataMember] public string Name { get; set; }
-
-        public override string ToString()
+        [DataContract(Namespace = "http://database.toolbox.example")]
+        public class SoftwareGroup
         {
-            return Name;
+            [DataMember] public int Id { get; set; }
+            [DataMember] public string Name { get; set; }
+
+            public override string ToString()
+            {
+                return Name;
+            }
         }
-    }
 
-    [DataContract(Namespace = "http://database.toolbox.example")]
-    public class Software
-    {
-        [DataMember] public int Id { get; set; }
-        [DataMember] public int SoftwareGroupId { get; set; }
-        [DataMember] public string Name { get; set; }
-        [DataMember] public int DefaultPackageId { get; set; }
-        [DataMember] public int PublicPackageId { get; set; }
-        [DataMember] public SoftwareGroup SoftwareGroup { get; set; }
-
-        public Software() { }
-
-        public Software(int argId, int argSoftwareGroupId, string argName, int argDefaultPackageId, int argPublicPackageId)
+        [DataContract(Namespace = "http://database.toolbox.example")]
+        public class Software
         {
-            Id = argId;
-            SoftwareGroupId = argSoftwareGroupId;
-            Name = argName;
-            DefaultPackageId = argDefaultPackageId;
-            PublicPackageId = argPublicPackageId;
+            [DataMember] public int Id { get; set; }
+            [DataMember] public int SoftwareGroupId { get; set; }
+            [DataMember] public string Name { get; set; }
+            [DataMember] public int DefaultPackageId { get; set; }
+            [DataMember] public int PublicPackageId { get; set; }
+            [DataMember] public SoftwareGroup SoftwareGroup { get; set; }
+
+            public Software() { }
+
+            public Software(int argId, int argSoftwareGroupId, string argName, int argDefaultPackageId, int argPublicPackageId)
+            {
+                Id = argId;
+                SoftwareGroupId = argSoftwareGroupId;
+                Name = argName;
+                DefaultPackageId = argDefaultPackageId;
+                PublicPackageId = argPublicPackageId;
+            }
+
+            public override string ToString()
+            {
+                return Name;
+            }
         }
 
-        public override string ToString()
+        [DataContract(Namespace = "http://database.toolbox.example")]
+        public class Customer
         {
-            return Name;
+            [DataMember] public int Id { get; set; }
+            [DataMember] public string Name { get; set; }
+            [DataMember] public string TaxNumber { get; set; }
         }
-    }
 
-    [DataContract(Namespace = "http://database.toolbox.example")]
-    public class Customer
-    {
-        [DataMember] public int Id { get; set; }
-        [DataMember] public string Name { get; set; }
-        [DataMember] public string TaxNumber { get; set; }
-    }
+        [DataContract(Namespace = "http://database.toolbox.example")]
+        public class Computer
+        {
+            [DataMember] public int Id { get; set; }
+            [DataMember] public int CustomerId { get; set; }
+            [DataMember] public Guid Guid { get; set; }
+            [DataMember] public string Name { get; set; }
+            [DataMember] public DateTime DateTime { get; set; }
+        }
 
-    [DataContract(Namespace = "http://database.toolbox.example")]
-    public class Computer
-    {
-        [DataMember] public int Id { get; set; }
-        [DataMember] public int CustomerId { get; set; }
-        [DataMember] public Guid Guid { get; set; }
-        [DataMember] public string Name { get; set; }
-        [DataMember] public DateTime DateTime { get; set; }
-    }
-
-    [DataContract(Namespace = "http://database.toolbox.example")]
-    public class Licence
-    {
-        [DataMember] public int Id { get; set; }
-        [DataMember] public int SoftwareId { get; set; }
-        [DataMember] public int Count { get; set; }
+        [DataContract(Namespace = "http://database.toolbox.example")]
+        public class Licence
+        {
+            [DataMember] public int Id { get; set; }
+            [DataMember] public int SoftwareId { get; set; }
+            [DataMember] public int Count { get; set; }
+        }
     }
 }

@@ -11,7 +11,7 @@ using System.Net.NetworkInformation;
 
 using System.ServiceModel;
 
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using GalbeMex.Toolbox.Installer.Commands;
 
 namespace GalbeMex.Toolbox.Installer

@@ -14,7 +14,7 @@ using System.Windows.Forms;
 
 using GalbeMex.Toolbox.Desktop.Forms.Wizards;
 using GalbeMex.Controls;
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 
 namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
 {

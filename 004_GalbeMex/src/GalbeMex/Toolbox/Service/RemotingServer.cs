@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Net.Sockets;
 using System.ServiceModel;
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using GalbeMex.Toolbox.Service.Installer;
 using Microsoft.Win32;
 using Utils = GalbeMex.Utils;

@@ -8,7 +8,7 @@ using System.ServiceProcess;
 using System.Text;
 using System.Threading;
 using GalbeMex.Diag;
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using GalbeMex.Toolbox.Service.Installer;
 using Utils = GalbeMex.Utils;
 

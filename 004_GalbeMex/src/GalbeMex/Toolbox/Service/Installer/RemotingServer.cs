@@ -1,4 +1,4 @@
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using GalbeMex.Toolbox.Installer;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,7 @@ using System.Net;
 using System.Xml;
 using System.Xml.Serialization;
 using GalbeMex.Diag;
-using GalbeMex.Toolbox.Database;
+using static GalbeMex.Toolbox.Database;
 using GalbeMex.Toolbox.Installer;
 
 namespace GalbeMex.Toolbox.Service.Installer {

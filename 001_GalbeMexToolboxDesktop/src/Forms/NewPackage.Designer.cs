@@ -99,7 +99,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             this.sourceComboBox.DisplayMember = "";
             this.sourceComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.sourceComboBox.Location = new System.Drawing.Point(12, 5);
-            this.sourceComboBox.Mode = GalbeMex.Controls.BoxMode.ReadWrite;
+            this.sourceComboBox.Mode = GalbeMex.Controls.ComboBox.Modes.String;
             this.sourceComboBox.Name = "sourceComboBox";
             this.sourceComboBox.RequiredErrorText = null;
             this.sourceComboBox.SelectedIndex = -1;
@@ -120,7 +120,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             this.nameTextBox.ErrorText = "A név mezőt kötelező kitölteni!";
             this.nameTextBox.ErrorVisible = true;
             this.nameTextBox.Location = new System.Drawing.Point(12, 137);
-            this.nameTextBox.Mode = GalbeMex.Controls.BoxMode.ReadWrite;
+            this.nameTextBox.Mode = GalbeMex.Controls.TextBox.Modes.String;
             this.nameTextBox.Name = "nameTextBox";
             this.nameTextBox.Required = true;
             this.nameTextBox.RequiredErrorText = "A név mezőt kötelező kitölteni!";
@@ -140,7 +140,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             this.versionTextBox.ErrorText = "A verzió mezőt kötelező kitölteni!";
             this.versionTextBox.ErrorVisible = true;
             this.versionTextBox.Location = new System.Drawing.Point(12, 104);
-            this.versionTextBox.Mode = GalbeMex.Controls.BoxMode.Version;
+            this.versionTextBox.Mode = GalbeMex.Controls.TextBox.Modes.Version;
             this.versionTextBox.Name = "versionTextBox";
             this.versionTextBox.Required = true;
             this.versionTextBox.RequiredErrorText = "A verzió mezőt kötelező kitölteni!";
@@ -161,7 +161,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             this.groupComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.groupComboBox.ErrorVisible = true;
             this.groupComboBox.Location = new System.Drawing.Point(12, 38);
-            this.groupComboBox.Mode = GalbeMex.Controls.BoxMode.ReadWrite;
+            this.groupComboBox.Mode = GalbeMex.Controls.ComboBox.Modes.String;
             this.groupComboBox.Name = "groupComboBox";
             this.groupComboBox.Required = true;
             this.groupComboBox.RequiredErrorText = "A csoport mezőt kötelező kitölteni.";
@@ -184,7 +184,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             this.softwareComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.softwareComboBox.ErrorVisible = true;
             this.softwareComboBox.Location = new System.Drawing.Point(12, 71);
-            this.softwareComboBox.Mode = GalbeMex.Controls.BoxMode.ReadWrite;
+            this.softwareComboBox.Mode = GalbeMex.Controls.ComboBox.Modes.String;
             this.softwareComboBox.Name = "softwareComboBox";
             this.softwareComboBox.Required = true;
             this.softwareComboBox.RequiredErrorText = "A szoftver mezőt kötelező kitölteni!";

@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using GalbeMex.Controls;
-using EditorPackage = Database.EditorPackage;
-using SoftwareGroup = Database.SoftwareGroup;
-using Software = Database.Software;
+using EditorPackage = GalbeMex.Toolbox.Database.EditorPackage;
+using SoftwareGroup = GalbeMex.Toolbox.Database.SoftwareGroup;
+using Software = GalbeMex.Toolbox.Database.Software;
 
 namespace GalbeMex.Toolbox.Desktop.Forms
 {
@@ -78,7 +78,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             }
             // This relies on the OK button being enabled only while softwareComboBox is valid, so
             // SelectedItem is a Software here.
-            int softwareId = (softwareComboBox.SelectedItem as Software).Id;
+            int softwareId = (softwareComboBox.SelectedItem as Database.Software).Id;
             GalbeMex.Version version = new GalbeMex.Version(versionTextBox.Text);
             string name = nameTextBox.Text;
             package.SoftwareId = softwareId;
@@ -152,13 +152,13 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             {
                 softwareComboBox.Enabled = true;
                 // The "(nincs)" software placeholder at index 0 is selected by default.
-                softwareComboBox.Items.Add(new Software(0, 0, "(nincs)", 0, 0));
+                softwareComboBox.Items.Add(new Database.Software(0, 0, "(nincs)", 0, 0));
                 softwareComboBox.DisplayMember = "Name";
                 softwareComboBox.SelectedIndex = 0;
                 int softwareGroupId = (groupComboBox.SelectedItem as SoftwareGroup).Id;
                 lock (Database.softwares)
                 {
-                    foreach (Software s in Database.softwares.Values.Where(s => s.SoftwareGroupId == softwareGroupId))
+                    foreach (Database.Software s in Database.softwares.Values.Where(s => s.SoftwareGroupId == softwareGroupId))
                     {
                         softwareComboBox.Items.Add(s);
                     }

@@ -65,7 +65,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             this.customerTaxNumberTextBox.DescriptionVisible = true;
             this.customerTaxNumberTextBox.ErrorVisible = true;
             this.customerTaxNumberTextBox.Location = new System.Drawing.Point(12, 84);
-            this.customerTaxNumberTextBox.Mode = GalbeMex.Controls.TextBox.ValidationMode.StrictTaxNumber;
+            this.customerTaxNumberTextBox.Mode = GalbeMex.Controls.TextBox.Modes.TaxNumber;
             this.customerTaxNumberTextBox.Name = "customerTaxNumberTextBox";
             this.customerTaxNumberTextBox.Required = true;
             this.customerTaxNumberTextBox.RequiredErrorText = null;

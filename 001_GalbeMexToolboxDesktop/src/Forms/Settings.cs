@@ -6,6 +6,8 @@ using System.Threading;
 
 namespace GalbeMex.Toolbox.Desktop.Forms
 {
+    using Thread = System.Threading.Thread;
+
     public partial class Settings : GalbeMex.Forms.Form
     {
         private Thread thread = null;
@@ -21,7 +23,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             prevCustomerTaxNumber = GalbeMex.Utils.GetCustomerId();
             customerTaxNumberTextBox.Text = prevCustomerTaxNumber;
 
-            prevUpdaterServerUrl = Controller.GetSetting("UpdaterServerURL");
+            prevUpdaterServerUrl = Convert.ToString(Program.ServiceRemotingClient.GetSetting("UpdaterServerURL"));
             updaterComboBox.Text = prevUpdaterServerUrl;
 
             updateIntervalComboBox.ValueMember = "Key";
@@ -34,7 +36,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             updateIntervalComboBox.Items.Add(new GalbeMex.StringPair("480", "8 óra"));
             updateIntervalComboBox.Items.Add(new GalbeMex.StringPair("1440", "1 nap"));
 
-            String updateInterval = Controller.GetSetting("UpdateInterval");
+            String updateInterval = Convert.ToString(Program.ServiceRemotingClient.GetSetting("UpdateInterval"));
             // Selects the stored interval by key; if none matches (e.g. "1" outside developer
             // mode) nothing is selected, and Ok would then fail reading SelectedItem.
             foreach (Object item in updateIntervalComboBox.Items)
@@ -47,8 +49,8 @@ namespace GalbeMex.Toolbox.Desktop.Forms
                 }
             }
 
-            updateAlertCheckBox.Checked = Controller.GetSettingUpdateAlert();
-            autoStartCheckBox.Checked = Controller.GetSettingAutoStart();
+            updateAlertCheckBox.Checked = Program.ServiceRemotingClient.GetSetting_UpdateAlert();
+            autoStartCheckBox.Checked = Program.ServiceRemotingClient.GetSetting_AutoStart();
         }
 
         private void UpdateSoftwares()
@@ -69,7 +71,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             // Runs on a worker thread, so it must not touch controls; the result is handed back to
             // the UI thread through Invoke, which also means closing the form before this returns
             // would make Invoke fail.
-            packages = Controller.GetUninstallablePackages();
+            packages = Program.InstallerRemotingClient.GetUninstallablePackages();
             Invoke(new Action(UpdateSoftwaresFinished));
         }
 
@@ -78,7 +80,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
             // AutoUpdates is a semicolon-separated list of software ids, e.g. "12;40" ticks the
             // packages with ids 12 and 40; an empty setting yields one empty id, which matches
             // nothing.
-            String[] packageids = Controller.GetSetting("AutoUpdates").Split(new char[] { ';' });
+            String[] packageids = Convert.ToString(Program.ServiceRemotingClient.GetSetting("AutoUpdates")).Split(new char[] { ';' });
 
             softwaresListView.Items.Clear();
             softwaresListView.Groups.Clear();
@@ -188,9 +190,9 @@ namespace GalbeMex.Toolbox.Desktop.Forms
 
         private void okButton_Click(object sender, EventArgs e)
         {
-            Controller.SetSetting("CustomerId", customerTaxNumberTextBox.Text.Replace("-", "").Replace(" ", ""));
-            Controller.SetSetting("UpdaterServerURL", updaterComboBox.Text);
-            Controller.SetSetting("UpdateInterval", (updateIntervalComboBox.SelectedItem as GalbeMex.StringPair).Key);
+            Program.ServiceRemotingClient.SetSetting("CustomerId", customerTaxNumberTextBox.Text.Replace("-", "").Replace(" ", ""));
+            Program.ServiceRemotingClient.SetSetting("UpdaterServerURL", updaterComboBox.Text);
+            Program.ServiceRemotingClient.SetSetting("UpdateInterval", (updateIntervalComboBox.SelectedItem as GalbeMex.StringPair).Key);
             
             String packages = "";
             if (softwaresListView.CheckedItems.Count > 0)
@@ -204,9 +206,9 @@ namespace GalbeMex.Toolbox.Desktop.Forms
                 packages = packages.Remove(packages.Length - 1);
             }
 
-            Controller.SetSetting("UpdateAlert", updateAlertCheckBox.Checked.ToString());
-            Controller.SetSetting("AutoStart", autoStartCheckBox.Checked.ToString());
-            Controller.SetSetting("AutoUpdates", packages);
+            Program.ServiceRemotingClient.SetSetting("UpdateAlert", updateAlertCheckBox.Checked.ToString());
+            Program.ServiceRemotingClient.SetSetting("AutoStart", autoStartCheckBox.Checked);
+            Program.ServiceRemotingClient.SetSetting("AutoUpdates", packages);
             Close();
         }
 

@@ -228,7 +228,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
       this.groupComboBox.ErrorVisible = true;
       this.groupComboBox.Hint = "Válasszon csoportot";
       this.groupComboBox.Location = new System.Drawing.Point(12, 5);
-      this.groupComboBox.Mode = GalbeMex.Controls.BoxMode.Normal;
+      this.groupComboBox.Mode = GalbeMex.Controls.ComboBox.Modes.String;
       this.groupComboBox.Name = "groupComboBox";
       this.groupComboBox.Required = true;
       this.groupComboBox.RequiredErrorText = "A csoportot kötelező kiválasztani!";
@@ -250,7 +250,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
       this.nameTextBox.ErrorText = "A nevet kötelező kitölteni!";
       this.nameTextBox.ErrorVisible = true;
       this.nameTextBox.Location = new System.Drawing.Point(12, 38);
-      this.nameTextBox.Mode = GalbeMex.Controls.BoxMode.Normal;
+      this.nameTextBox.Mode = GalbeMex.Controls.TextBox.Modes.String;
       this.nameTextBox.Name = "nameTextBox";
       this.nameTextBox.Required = true;
       this.nameTextBox.RequiredErrorText = "A nevet kötelező kitölteni!";
@@ -270,7 +270,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
       this.defaultPackageComboBox.DisplayMember = "";
       this.defaultPackageComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
       this.defaultPackageComboBox.Location = new System.Drawing.Point(12, 71);
-      this.defaultPackageComboBox.Mode = GalbeMex.Controls.BoxMode.Normal;
+      this.defaultPackageComboBox.Mode = GalbeMex.Controls.ComboBox.Modes.String;
       this.defaultPackageComboBox.Name = "defaultPackageComboBox";
       this.defaultPackageComboBox.RequiredErrorText = null;
       this.defaultPackageComboBox.SelectedIndex = -1;
@@ -290,7 +290,7 @@ namespace GalbeMex.Toolbox.Desktop.Forms
       this.publicPackageComboBox.DisplayMember = "";
       this.publicPackageComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
       this.publicPackageComboBox.Location = new System.Drawing.Point(12, 104);
-      this.publicPackageComboBox.Mode = GalbeMex.Controls.BoxMode.Normal;
+      this.publicPackageComboBox.Mode = GalbeMex.Controls.ComboBox.Modes.String;
       this.publicPackageComboBox.Name = "publicPackageComboBox";
       this.publicPackageComboBox.RequiredErrorText = null;
       this.publicPackageComboBox.SelectedIndex = -1;

@@ -99,6 +99,20 @@ namespace GalbeMex.Toolbox
             [DataMember] public List<File> Files { get; set; } = new List<File>();
             [DataMember] public Software Software { get; set; }
 
+            public string StatusString
+            {
+                get
+                {
+                    switch (Status)
+                    {
+                        case 200: return "Fejlesztés alatt";
+                        case 100: return "Tesztelés alatt";
+                        case 0: return "Lezárt";
+                        default: return Status.ToString();
+                    }
+                }
+            }
+
             [DataContract(Namespace = "http://database.toolbox.example")]
             public class File
             {
@@ -108,6 +122,15 @@ namespace GalbeMex.Toolbox
                 [DataMember] public DateTime PackageFileDateTime { get; set; }
                 [DataMember] public long PackageFileSize { get; set; }
                 [DataMember] public string PackageFileHash { get; set; }
+
+                public File() { }
+
+                public File(int argId, string argPackageFileName, string argComputerFileName)
+                {
+                    Id = argId;
+                    PackageFileName = argPackageFileName;
+                    ComputerFileName = argComputerFileName;
+                }
             }
         }
 
@@ -156,6 +179,7 @@ namespace GalbeMex.Toolbox
             [DataMember] public int Id { get; set; }
             [DataMember] public string Name { get; set; }
             [DataMember] public string TaxNumber { get; set; }
+            [DataMember] public List<Computer> Computers { get; set; } = new List<Computer>();
         }
 
         [DataContract(Namespace = "http://database.toolbox.example")]

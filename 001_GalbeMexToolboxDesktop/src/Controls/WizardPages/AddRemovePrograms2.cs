@@ -184,18 +184,18 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
 
       bool haveError = false;
       // Finished starts true only if the form has at least one report id. Any stored report that
-      // is NotStarted or InProgress sets it to false, and any Failed report sets haveError. For
-      // example, reports with the statuses Failed, X and Y, where X and Y are neither NotStarted
+      // is None or InProgress sets it to false, and any Error report sets haveError. For
+      // example, reports with the statuses Error, X and Y, where X and Y are neither None
       // nor InProgress, give finished true and haveError true. Only the stored reports are
       // checked, not each id in ReportIDs.
       this.finished = this.form.ReportIDs.Count > 0;
       foreach (Report r in this.reports.Values)
         switch (r.Status)
         {
-          case Report.StatusEnum.Failed:
+          case Report.StatusEnum.Error:
             haveError = true;
             break;
-          case Report.StatusEnum.NotStarted:
+          case Report.StatusEnum.None:
             this.finished = false;
             break;
           case Report.StatusEnum.InProgress:

@@ -14,7 +14,8 @@ namespace GalbeMex.Toolbox.Desktop.Forms.Wizards
         {
             Install,
             Update,
-            Uninstall
+            Uninstall,
+            Repair
         }
 
         private Modes mode;
@@ -26,8 +27,8 @@ namespace GalbeMex.Toolbox.Desktop.Forms.Wizards
             }
         }
 
-        private List<int> reportIDs = new List<int>();
-        public List<int> ReportIDs
+        private List<Guid> reportIDs = new List<Guid>();
+        public List<Guid> ReportIDs
         {
             get
             {

@@ -8,12 +8,24 @@ using Microsoft.Win32;
 namespace GalbeMex
 {
     /// <summary>
-    /// Machine-wide values shared by the desktop and the service process (HKLM\SOFTWARE\GalbeMex\Toolbox)
-    /// and small registry and file helpers.
+    /// Machine-wide values that the desktop and the service process share, one file a value in the
+    /// common application data folder (read anew on each call), and small registry and file helpers.
     /// </summary>
     public static partial class Utils
     {
-        private const string ToolboxKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\GalbeMex\Toolbox";
+        private static readonly string valuesDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "GalbeMex", "Toolbox");
+
+        private static string GetValue(string argName)
+        {
+            string file = Path.Combine(valuesDirectory, argName);
+            return File.Exists(file) ? File.ReadAllText(file).Trim() : "";
+        }
+
+        private static void SetValue(string argName, string argValue)
+        {
+            Directory.CreateDirectory(valuesDirectory);
+            File.WriteAllText(Path.Combine(valuesDirectory, argName), argValue ?? "");
+        }
 
         public static string GetFQDN()
         {
@@ -27,22 +39,22 @@ namespace GalbeMex
 
         public static string GetCustomerId()
         {
-            return RegistryGetStringValue(ToolboxKey, "CustomerId", "");
+            return GetValue("CustomerId");
         }
 
         public static void SetCustomerId(string argCustomerId)
         {
-            Registry.SetValue(ToolboxKey, "CustomerId", argCustomerId ?? "");
+            SetValue("CustomerId", argCustomerId);
         }
 
         public static string GetCustomerName()
         {
-            return RegistryGetStringValue(ToolboxKey, "CustomerName", "");
+            return GetValue("CustomerName");
         }
 
         public static void SetCustomerName(string argCustomerName)
         {
-            Registry.SetValue(ToolboxKey, "CustomerName", argCustomerName ?? "");
+            SetValue("CustomerName", argCustomerName);
         }
 
         /// <summary>
@@ -51,10 +63,10 @@ namespace GalbeMex
         public static Guid GetComputerGuid()
         {
             Guid guid;
-            if (!Guid.TryParse(RegistryGetStringValue(ToolboxKey, "ComputerGuid", ""), out guid))
+            if (!Guid.TryParse(GetValue("ComputerGuid"), out guid))
             {
                 guid = Guid.NewGuid();
-                Registry.SetValue(ToolboxKey, "ComputerGuid", guid.ToString());
+                SetValue("ComputerGuid", guid.ToString());
             }
             return guid;
         }

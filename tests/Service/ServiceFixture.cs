@@ -31,13 +31,19 @@ namespace GalbeMex.Tests.Service
             Environment.SetEnvironmentVariable("programfiles", ProgramFiles);
             Environment.SetEnvironmentVariable("temp", Path.GetTempPath());
             Library.LogServiceStandIn.Read("");
-            updateServer = Process.Start(new ProcessStartInfo("python3", "-m http.server 8780 --bind 127.0.0.1 --directory " + RepositoryFile("tests/data/updates")) { UseShellExecute = false, RedirectStandardError = true });
+            updateServer = Process.Start(new ProcessStartInfo("sh", "-c \"exec python3 -m http.server 8780 --bind 127.0.0.1 --directory " + RepositoryFile("tests/data/updates") + " >/dev/null 2>&1\"") { UseShellExecute = false });
+            for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(100))
+                try { new System.Net.Sockets.TcpClient("127.0.0.1", 8780).Close(); break; } catch (System.Net.Sockets.SocketException) { }
             // As the service's Program does at start; it also loads every setting before one is saved.
             GalbeMex.Diag.Log.WriteSystemInfo(GalbeMex.Toolbox.Service.Properties.Settings.Default, 't');
             Service = new GalbeMex.Toolbox.Service.Service();
-            Service.Start(new string[0]);
+            // Opened off the test thread: WCF hosts dispatch to the synchronization context they open on.
+            System.Threading.Tasks.Task.Run(() => Service.Start(new string[0])).Wait();
             Settings = new GalbeMex.Toolbox.Service.RemotingClient();
             Installer = new GalbeMex.Toolbox.Installer.RemotingClient();
+            // Mono's NetTcp client connects when its channel is made and the listener takes one
+            // connection at a time, so each client opens its channel at once.
+            Installer.IsWorkInProgress();
             Settings.SetSetting("UpdaterServerURL", UpdateServerUrl);
             Settings.SetSetting("CustomerId", "");
             System.Threading.Thread.Sleep(500);

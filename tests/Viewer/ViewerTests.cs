@@ -15,7 +15,7 @@ namespace GalbeMex.Tests.Viewer
         [Fact]
         public void AFrameSentToPort15001IsTheFrameTheFormHolds()
         {
-            var form = new Server.Form1();
+            var form = Desktop.Ui.Do(() => new Server.Form1());
             var frame = new byte[51 * 38 * 3];
             for (int i = 0; i < frame.Length; i += 3)
             {

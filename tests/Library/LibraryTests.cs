@@ -86,8 +86,8 @@ namespace GalbeMex.Tests.Library
             string old = Utils.GetCustomerId();
             try
             {
-                Utils.SetCustomerId("12345678-1-42");
-                Assert.Equal("12345678-1-42", Utils.GetCustomerId());
+                Utils.SetCustomerId("12345676241");
+                Assert.Equal("12345676241", Utils.GetCustomerId());
                 Assert.Equal(Utils.GetComputerGuid(), Utils.GetComputerGuid());
             }
             finally

@@ -91,7 +91,7 @@ namespace GalbeMex.Tests.Service
             Assert.StartsWith("HTTP/1.1 404", LocalUpdateServerGet("/missing.xml"));
             Assert.StartsWith("HTTP/1.1 404", LocalUpdateServerGet("/../../../../../../etc/hostname"));
 
-            fixture.Settings.SetSetting("CustomerId", "12345678-1-42");
+            fixture.Settings.SetSetting("CustomerId", "12345676241");
             try
             {
                 var update = Package(fixture.Installer.GetUpdateablePackages(true), "Hello");
@@ -135,7 +135,7 @@ namespace GalbeMex.Tests.Service
             var hello = Package(fixture.Installer.GetInstallablePackages(), "Hello");
             Assert.Equal(Report.StatusEnum.Finished, RunJob(c => c.StartInstall(hello)).Status);
             var update = typeof(GalbeMex.Toolbox.Service.Service).GetMethod("Update", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            fixture.Settings.SetSetting("CustomerId", "12345678-1-42");
+            fixture.Settings.SetSetting("CustomerId", "12345676241");
             try
             {
                 fixture.Settings.SetSetting("AutoUpdates", "");

@@ -354,7 +354,7 @@ namespace GalbeMex.Controls
       }
       // Raises the Validating event so handlers outside the control can cancel through e.
       base.OnValidating(e);
-      valid = !e.Cancel;
+      valid = valid && !e.Cancel;
       
       validating = false;
     }

@@ -501,7 +501,34 @@ public class ESCDocument
         {
             pages.Remove(pages.Last());
         }
+        if (!string.IsNullOrEmpty(argTarget) && pages.Count > 0)
+        {
+            WritePdf(argTarget);
+        }
         return pages.Count;
+    }
+
+    /// <summary>
+    /// Writes the parsed pages to argTarget as a PDF, one A4 page per parsed page.
+    /// </summary>
+    private void WritePdf(string argTarget)
+    {
+        using (FileStream stream = new FileStream(argTarget, FileMode.Create))
+        {
+            PdfWriter writer = PdfWriter.GetInstance(pdf, stream);
+            foreach (Page page in pages)
+            {
+                pdf.SetPageSize(page.Orientation == OrientationCode.Landscape ? PageSize.A4.Rotate() : PageSize.A4);
+                if (pdf.IsOpen())
+                    pdf.NewPage();
+                else
+                    pdf.Open();
+                pdfContent = writer.DirectContent;
+                pdfPageHeight = pdf.PageSize.Height;
+                page.Convert(pdf);
+            }
+            pdf.Close();
+        }
     }
 
     /// <summary>
@@ -609,6 +636,26 @@ public class ESCDocument
     }
 
     private static iTextSharp.text.Font normalFont = FontFactory.GetFont("Courier", 12.0f, iTextSharp.text.Font.NORMAL);
+
+    /// <summary>
+    /// The page that Convert draws on, and its height; parsed positions are in 1/96 inch, PDF
+    /// positions in points from the bottom left, so a position is scaled by PdfScale and turned over.
+    /// </summary>
+    [ThreadStatic]
+    private static PdfContentByte pdfContent;
+    [ThreadStatic]
+    private static float pdfPageHeight;
+    private const float PdfScale = 0.75f;
+
+    private static void PdfText(string argText, string argFont, float argSize, float argScale, Color argColor, float argX, float argY, int argAlign, float argAngle)
+    {
+        pdfContent.BeginText();
+        pdfContent.SetFontAndSize(BaseFont.CreateFont(argFont, BaseFont.CP1250, BaseFont.NOT_EMBEDDED), argSize);
+        pdfContent.SetHorizontalScaling(argScale * 100f);
+        pdfContent.SetRgbColorFill(argColor.R, argColor.G, argColor.B);
+        pdfContent.ShowTextAligned(argAlign, argText, argX * PdfScale, pdfPageHeight - argY * PdfScale, argAngle);
+        pdfContent.EndText();
+    }
 
     public class Status : ICloneable
     {
@@ -776,6 +823,13 @@ public class ESCDocument
         private string text = "";
         private Brush brush = Brushes.Black;
         private GraphicsPath path = new GraphicsPath();
+        private float x;
+        private float y;
+        private string font = BaseFont.COURIER;
+        private float fontSize = 12f;
+        private float scale = 1f;
+        private float angle;
+        private int align = PdfContentByte.ALIGN_LEFT;
 
         /// <summary>
         /// Szöveg kirajzolása téglalapba igazítással, elforgatással, betűtípussal és színnel.
@@ -894,6 +948,13 @@ public class ESCDocument
                     break;
             }
             RectangleF rectangle = new RectangleF(argX, argY, argWidth, argHeight);
+            text = argText;
+            x = rectangle.X + rectangle.Width / 2;
+            y = rectangle.Y + rectangle.Height / 2;
+            font = argBold ? BaseFont.HELVETICA_BOLD : BaseFont.HELVETICA;
+            fontSize = argFontSize * PdfScale;
+            angle = -argAngle;
+            align = PdfContentByte.ALIGN_CENTER;
             path.AddString(argText, new FontFamily(argFontFamily), style, argFontSize, rectangle, format);
             Matrix matrix = new Matrix();
             matrix.RotateAt(argAngle, new PointF(rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2));
@@ -1002,6 +1063,11 @@ public class ESCDocument
 
             nextX = argX + textWidth;
             nextY = argY + textHeight;
+            x = argX;
+            y = argY + textHeight * 0.8f;
+            font = argDoubleStrike ? BaseFont.COURIER_BOLD : BaseFont.COURIER;
+            fontSize = argDoubleHeight ? 24f : 12f;
+            scale = textWidth / (fontSize * 0.6f / PdfScale);
         }
 
         /// <summary>
@@ -1019,6 +1085,8 @@ public class ESCDocument
 
         public override void Convert(iTextSharp.text.Document argTarget)
         {
+            Color color = brush is SolidBrush ? ((SolidBrush)brush).Color : Color.Black;
+            PdfText(text, font, fontSize, scale, color, x, y, align, angle);
         }
 
         public float NextX
@@ -1142,6 +1210,22 @@ public class ESCDocument
 
         public override void Convert(iTextSharp.text.Document argTarget)
         {
+            pdfContent.SetRgbColorStroke(pen.Color.R, pen.Color.G, pen.Color.B);
+            pdfContent.SetLineWidth(pen.Width * PdfScale);
+            if (pen.DashStyle == DashStyle.Dash)
+                pdfContent.SetLineDash(3f, 3f, 0f);
+            else
+                pdfContent.SetLineDash(0f);
+            // The path holds one or two rectangles of four corners each.
+            PointF[] points = path.PathPoints;
+            for (int i = 0; i + 3 < points.Length; i += 4)
+            {
+                var corners = points.Skip(i).Take(4).ToList();
+                float left = corners.Min(c => c.X), right = corners.Max(c => c.X);
+                float top = corners.Min(c => c.Y), bottom = corners.Max(c => c.Y);
+                pdfContent.Rectangle(left * PdfScale, pdfPageHeight - bottom * PdfScale, (right - left) * PdfScale, (bottom - top) * PdfScale);
+            }
+            pdfContent.Stroke();
         }
     }
 
@@ -1181,6 +1265,17 @@ public class ESCDocument
 
         public override void Convert(iTextSharp.text.Document argTarget)
         {
+            try
+            {
+                iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(path);
+                image.ScaleAbsolute(width * PdfScale, height * PdfScale);
+                image.SetAbsolutePosition(x * PdfScale, pdfPageHeight - (y + height) * PdfScale);
+                pdfContent.AddImage(image);
+            }
+            catch (Exception ex)
+            {
+                PdfText(ex.Message, BaseFont.HELVETICA, 8f, 1f, Color.Black, x, y + 10f, PdfContentByte.ALIGN_LEFT, 0f);
+            }
         }
     }
 

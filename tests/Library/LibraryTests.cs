@@ -51,6 +51,18 @@ namespace GalbeMex.Tests.Library
         }
 
         [Fact]
+        public void DbfReadsEachFieldTypeBack()
+        {
+            string directory = GalbeMex.Tests.Service.ServiceFixture.RepositoryFile("examples/data");
+            var table = GalbeMex.Data.DBF.ReadTable(directory, "people.dbf", "ACTIVE", "NAME", "AMOUNT", "BORN");
+            Assert.Equal(2, table.Rows.Count);
+            Assert.Equal(new object[] { true, "Kovács Anna", 1234.50m, new DateTime(1980, 5, 12) }, table.Rows[0].ItemArray.Select(v => v is string ? ((string)v).Trim() : v));
+            Assert.Equal(false, table.Rows[1]["ACTIVE"]);
+            Assert.Null(GalbeMex.Data.DBF.ReadTable(directory, "people.dbf", "NAME", "MISSING"));
+            Assert.Empty(GalbeMex.Data.DBF.ReadDBF(Path.Combine(directory, "missing.dbf"), new[] { "NAME" }).Rows);
+        }
+
+        [Fact]
         public void BlockingQueueHandsItemsToAnotherThread()
         {
             var queue = new BlockingQueue<int>();

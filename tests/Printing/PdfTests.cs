@@ -28,10 +28,12 @@ namespace GalbeMex.Tests.Printing
         }
 
         [Fact]
-        public void AnEscStreamBecomesAPdfPageForEachParsedPage()
+        public void AnEscStreamBecomesTextPrimitivesAndAPdfPageForEachParsedPage()
         {
             string pdf = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
-            Assert.Equal(2, new ESCDocument().Parse(new MemoryStream(Esc), pdf));
+            var document = new ESCDocument();
+            Assert.Equal(2, document.Parse(new MemoryStream(Esc), pdf));
+            Assert.Equal(new[] { 10, 6 }, document.Pages.Select(p => p.Primitives.OfType<ESCDocument.TextPrimitive>().Count()));
             Assert.Equal(new[] { "HelloWorld", "Page 2" }, PdfPages(pdf));
             string page1 = Encoding.ASCII.GetString(new iTextSharp.text.pdf.PdfReader(pdf).GetPageContent(1));
             Assert.Equal(2, Regex.Matches(page1, @"/F\d+ 12 Tf").Cast<Match>().Select(m => m.Value).Distinct().Count());

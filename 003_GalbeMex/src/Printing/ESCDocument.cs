@@ -503,7 +503,18 @@ public class ESCDocument
         }
         if (!string.IsNullOrEmpty(argTarget) && pages.Count > 0)
         {
-            WritePdf(argTarget);
+            try
+            {
+                WritePdf(argTarget);
+            }
+            catch (Exception ex)
+            {
+                lock (parseStatus)
+                {
+                    parseStatus.errors.Add(ex.ToString());
+                    parseStatus.code = StatusCode.FinishedWithErrors;
+                }
+            }
         }
         return pages.Count;
     }

@@ -695,7 +695,7 @@ namespace GalbeMex.Toolbox.Desktop
             wsBinding.MaxReceivedMessageSize = 1048576;
             wsBinding.ReaderQuotas.MaxStringContentLength = 655360;
 
-            return new global::DesktopClient(wsBinding, new System.ServiceModel.EndpointAddress("http://www.vendor.example/toolbox/desktop.svc"));
+            return new global::DesktopClient(wsBinding, new System.ServiceModel.EndpointAddress(Environment.GetEnvironmentVariable("DesktopWebServiceURL") ?? "http://www.vendor.example/toolbox/desktop.svc"));
         }
 
         /// <summary>

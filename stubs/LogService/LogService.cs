@@ -4,7 +4,10 @@
  * receives as files in the folder it is given: computers.txt (registered computers), log.txt (log
  * rows) and reports/<computer guid>/<time>.report.xml and .packages.xml (finished jobs).
  *
- * Start: mono LogService.exe [url] [folder]
+ * The same program hosts the vendor's toolbox web service stand-in (DesktopService.cs) on the same
+ * data folder.
+ *
+ * Start: mono LogService.exe [folder] [update server folder]
  */
 using System;
 using System.IO;
@@ -64,10 +67,11 @@ namespace GalbeMex.Stubs
 
         public static void Main(string[] args)
         {
-            string url = args.Length > 0 ? args[0] : DefaultUrl;
-            string folder = Path.GetFullPath(args.Length > 1 ? args[1] : "logservice");
-            Start(url, folder);
-            Console.WriteLine("Log service stand-in on " + url + ", keeping what it receives in " + folder);
+            string folder = Path.GetFullPath(args.Length > 0 ? args[0] : "logservice");
+            string updatesFolder = Path.GetFullPath(args.Length > 1 ? args[1] : "updates");
+            Start(DefaultUrl, folder);
+            DesktopService.Start(DesktopService.DefaultUrl, folder, updatesFolder);
+            Console.WriteLine("Log service stand-in on " + DefaultUrl + " and toolbox web service stand-in on " + DesktopService.DefaultUrl + ", keeping their data in " + folder + ", publishing into " + updatesFolder);
             System.Threading.Thread.Sleep(Timeout.Infinite);
         }
     }

@@ -27,7 +27,7 @@ namespace GalbeMex.Tests.Desktop
         /// <summary>
         /// Closes the message boxes that the wizard shows; true when none was open.
         /// </summary>
-        private static bool CloseMessageBoxes()
+        internal static bool CloseMessageBoxes()
         {
             var boxes = Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList();
             boxes.ForEach(f => f.Close());

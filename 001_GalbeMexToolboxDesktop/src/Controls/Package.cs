@@ -235,7 +235,7 @@ namespace GalbeMex.Toolbox.Desktop.Controls
                 using (System.Net.WebClient client = new System.Net.WebClient())
                 {
                     client.Credentials = new System.Net.NetworkCredential(@"administrator", "<ftp-password>");
-                    client.UploadFile(@"ftp://ftp.example/wwwroot/galbemex/toolbox/packages/" + package.Name + "/files/" + file.PackageFileName, file.ComputerFileName);
+                    client.UploadFile((Environment.GetEnvironmentVariable("PackageUploadURL") ?? @"ftp://ftp.example/wwwroot/galbemex/toolbox/packages/") + package.Name + "/files/" + file.PackageFileName, file.ComputerFileName);
                 }
             }
 

@@ -93,6 +93,24 @@ namespace GalbeMex.Tests.Desktop
         }
 
         [Fact]
+        public void TheToolsWindowShowsThePanelOfTheSelectedNode()
+        {
+            var main = Ui.Do(() => { var m = new GalbeMex.Toolbox.Desktop.Forms.Main(); m.Show(); return m; });
+            try
+            {
+                var tree = GalbeMex.Toolbox.Desktop.Forms.Main.TreeView;
+                Assert.True(Ui.Do(() => ((Control)GalbeMex.Toolbox.Desktop.Forms.Main.PackagesNode.Tag).Visible));
+                Ui.Do(() => tree.SelectedNode = tree.Nodes["InstalledPackages"]);
+                Assert.True(Ui.Do(() => tree.Nodes["InstalledPackages"].Tag is InstalledPackages && ((Control)tree.Nodes["InstalledPackages"].Tag).Visible && !((Control)GalbeMex.Toolbox.Desktop.Forms.Main.PackagesNode.Tag).Visible));
+                Assert.Null(GalbeMex.Toolbox.Desktop.Forms.Main.GetPanelControl(new EditorPackage { Id = -1 }));
+            }
+            finally
+            {
+                Ui.Do(() => main.Dispose());
+            }
+        }
+
+        [Fact]
         public void InstalledPackagesListsWhatAComputerReported()
         {
             string computer = Guid.NewGuid().ToString();

@@ -9,15 +9,12 @@ namespace GalbeMex.Tests.Desktop
     [Collection("Service")]
     public class SettingsTests
     {
-        private static readonly Type program = typeof(GalbeMex.Toolbox.Desktop.Forms.Main).Assembly.GetType("GalbeMex.Toolbox.Desktop.Program");
         private readonly ServiceFixture fixture;
 
         public SettingsTests(ServiceFixture argFixture)
         {
             fixture = argFixture;
-            Ui.Do(() => Ui.Call(program, "CreateRemotingClients"));
-            ((GalbeMex.Toolbox.Installer.RemotingClient)program.GetProperty("InstallerRemotingClient").GetValue(null)).IsWorkInProgress();
-            ((GalbeMex.Toolbox.Service.RemotingClient)program.GetProperty("ServiceRemotingClient").GetValue(null)).GetSetting("UpdateInterval");
+            Ui.OpenProgramClients();
         }
 
         [Fact]

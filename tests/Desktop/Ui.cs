@@ -32,6 +32,19 @@ namespace GalbeMex.Tests.Desktop
             return form;
         }
 
+        public static readonly Type Program = typeof(GalbeMex.Toolbox.Desktop.Forms.Main).Assembly.GetType("GalbeMex.Toolbox.Desktop.Program");
+
+        /// <summary>
+        /// Makes the desktop's service clients as its Main does and opens their channels at once
+        /// (see ServiceFixture).
+        /// </summary>
+        public static void OpenProgramClients()
+        {
+            Do(() => Call(Program, "CreateRemotingClients"));
+            ((GalbeMex.Toolbox.Installer.RemotingClient)Program.GetProperty("InstallerRemotingClient").GetValue(null)).IsWorkInProgress();
+            ((GalbeMex.Toolbox.Service.RemotingClient)Program.GetProperty("ServiceRemotingClient").GetValue(null)).GetSetting("UpdateInterval");
+        }
+
         public static T Do<T>(Func<T> argCall)
         {
             return (T)invoker.Invoke(argCall);

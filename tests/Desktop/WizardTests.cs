@@ -12,16 +12,13 @@ namespace GalbeMex.Tests.Desktop
     [Collection("Service")]
     public class WizardTests
     {
-        private static readonly Type program = typeof(GalbeMex.Toolbox.Desktop.Forms.Main).Assembly.GetType("GalbeMex.Toolbox.Desktop.Program");
+        private static readonly Type program = Ui.Program;
         private readonly ServiceFixture fixture;
 
         public WizardTests(ServiceFixture argFixture)
         {
             fixture = argFixture;
-            Ui.Do(() => Ui.Call(program, "CreateRemotingClients"));
-            // Opens both clients' channels at once (see ServiceFixture).
-            ((RemotingClient)program.GetProperty("InstallerRemotingClient").GetValue(null)).IsWorkInProgress();
-            ((GalbeMex.Toolbox.Service.RemotingClient)program.GetProperty("ServiceRemotingClient").GetValue(null)).GetSetting("UpdateInterval");
+            Ui.OpenProgramClients();
         }
 
         /// <summary>

@@ -1,10 +1,10 @@
 /*
  * Stand-in for the vendor's toolbox web service that the desktop's developer tools call (the
  * Desktop contract, SOAP over HTTP). It keeps software groups, softwares, editor packages and
- * customers in data.xml of the folder it is given, the packages' files and scripts under
- * packages/<name>/, publishes a package as <name>.zip and an entry of public.xml in the update
- * server's folder, and reads the computers and their installed packages from what the log service
- * stand-in received (computers.txt, reports/).
+ * customers in data.xml of the folder it is given (a new folder gets a copy of seed/), the
+ * packages' files and scripts under packages/<name>/, publishes a package as <name>.zip and an
+ * entry of public.xml in the update server's folder, and reads the computers and their installed
+ * packages from what the log service stand-in received (computers.txt, reports/).
  */
 using System;
 using System.Collections.Generic;
@@ -19,10 +19,10 @@ namespace GalbeMex.Stubs
 {
     public class DesktopData
     {
-        public List<SoftwareGroup> SoftwareGroups = new List<SoftwareGroup> { new SoftwareGroup { Id = 1, Name = "GalbeMex" } };
+        public List<SoftwareGroup> SoftwareGroups = new List<SoftwareGroup>();
         public List<Software> Softwares = new List<Software>();
         public List<EditorPackage> Packages = new List<EditorPackage>();
-        public List<Customer> Customers = new List<Customer> { new Customer { Id = 1, Name = "Példa Kft.", TaxNumber = "12345676241" } };
+        public List<Customer> Customers = new List<Customer>();
     }
 
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Single, UseSynchronizationContext = false)]
@@ -37,6 +37,21 @@ namespace GalbeMex.Stubs
         {
             folder = argFolder;
             updatesFolder = argUpdatesFolder;
+            // A new data folder starts from seed/ beside the program: the software group, the update
+            // server's softwares (Hello, Tools, Broken), the package tools_2.0.0.0 with its scripts
+            // and file, and one customer.
+            if (!File.Exists(DataFile))
+                CopyFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed"), folder);
+        }
+
+        private static void CopyFiles(string argFrom, string argTo)
+        {
+            foreach (string file in Directory.GetFiles(argFrom, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(argTo, file.Substring(argFrom.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
         }
 
         private string DataFile { get { return Path.Combine(folder, "data.xml"); } }
@@ -120,12 +135,7 @@ namespace GalbeMex.Stubs
                 argPackage.UpdateXml = source.UpdateXml;
                 argPackage.VersionInfo = source.VersionInfo;
                 argPackage.Files = source.Files;
-                foreach (string file in Directory.GetFiles(Path.Combine(PackageDirectory(source.Name), "files"), "*", SearchOption.AllDirectories))
-                {
-                    string target = Path.Combine(PackageDirectory(argPackage.Name), "files", file.Substring(Path.Combine(PackageDirectory(source.Name), "files").Length + 1));
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target, true);
-                }
+                CopyFiles(Path.Combine(PackageDirectory(source.Name), "files"), Path.Combine(PackageDirectory(argPackage.Name), "files"));
             }
             data.Packages.Add(argPackage);
             Save(data);

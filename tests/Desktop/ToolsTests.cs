@@ -1,9 +1,9 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Windows.Forms;
 using GalbeMex.Tests.Library;
+using GalbeMex.Tests.Service;
 using GalbeMex.Toolbox.Desktop.Controls;
 using Xunit;
 using static GalbeMex.Toolbox.Database;
@@ -11,21 +11,18 @@ using static GalbeMex.Toolbox.Database;
 namespace GalbeMex.Tests.Desktop
 {
     /// <summary>
-    /// The developer tools' panels against the toolbox web service stand-in.
+    /// The developer tools' panels against the toolbox web service stand-in (with its seed data).
     /// </summary>
+    [Collection("Service")]
     public class ToolsTests
     {
         private static readonly Type database = typeof(Packages).Assembly.GetType("GalbeMex.Toolbox.Desktop.Database");
+        private readonly ServiceFixture fixture;
 
-        public ToolsTests()
+        public ToolsTests(ServiceFixture argFixture)
         {
+            fixture = argFixture;
             LogServiceStandIn.Read("");
-        }
-
-        private static int NewSoftware(string argName)
-        {
-            using (var client = GalbeMex.Toolbox.Desktop.Program.GetWebServiceClient())
-                return client.WriteSoftware(0, 1, argName, 0, 0);
         }
 
         [Fact]
@@ -54,54 +51,90 @@ namespace GalbeMex.Tests.Desktop
             lock (cache) return cache.Values.ToList();
         }
 
+        /// <summary>
+        /// As a developer makes a new version: Új... with the seeded package as its source, a file
+        /// added, Alkalmaz; then the service installs the published zip from the update server's
+        /// folder that the stand-in publishes into.
+        /// </summary>
         [Fact]
-        public void APackageIsListedEditedAndPublishedIntoTheCatalogue()
+        public void ANewVersionOfTheSeededPackageIsPublishedAndInstalledByTheService()
         {
-            string name = "proba_" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            int softwareId = NewSoftware("Próba " + name);
-            var created = new EditorPackage { Name = name, SoftwareId = softwareId, Version = GalbeMex.Version.Parse("1.0.0.0") };
-            using (var client = GalbeMex.Toolbox.Desktop.Program.GetWebServiceClient())
-                created.Id = client.CreatePackage(null, created);
+            string name = "tools_" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            database.GetMethod("UpdatePackages").Invoke(null, new object[] { true });
+            var dialog = Ui.Do(() =>
+            {
+                var d = new GalbeMex.Toolbox.Desktop.Forms.NewPackage();
+                d.Show();
+                var source = Ui.Get<GalbeMex.Controls.ComboBox>(d, "sourceComboBox");
+                source.SelectedItem = source.Items.OfType<EditorPackage>().Single(p => p.Name == "tools_2.0.0.0");
+                Ui.Get<GalbeMex.Controls.TextBox>(d, "versionTextBox").Text = "2.1.0.0";
+                Ui.Get<GalbeMex.Controls.TextBox>(d, "nameTextBox").Text = name;
+                Ui.Get<Button>(d, "okButton").PerformClick();
+                return d;
+            });
+            Assert.True(Ui.WaitFor(() => dialog.DialogResult == DialogResult.OK));
+            var created = dialog.Package;
 
             var packages = Ui.Do(() => { var p = new Packages(); p.CreateControl(); p.StartDataQuery(); return p; });
             var list = Ui.Get<ListView>(packages, "packagesListView");
             Assert.True(Ui.WaitFor(() => list.Items.ContainsKey(created.Id.ToString())));
             var listed = Ui.Do(() => (EditorPackage)list.Items[created.Id.ToString()].Tag);
-            Assert.Equal(new[] { "GalbeMex", "Próba " + name, "1.0.0.0", name, "Fejlesztés alatt" }, Ui.Do(() => list.Items[created.Id.ToString()].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(5).Select(i => i.Text).ToArray()));
+            Assert.Equal(new[] { "GalbeMex", "Tools", "2.1.0.0", name, "Fejlesztés alatt" }, Ui.Do(() => list.Items[created.Id.ToString()].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(5).Select(i => i.Text).ToArray()));
 
             string source = Path.Combine(Path.GetTempPath(), name + ".txt");
-            File.WriteAllText(source, "published");
+            File.WriteAllText(source, "mine");
             var panel = Ui.Do(() => { var p = new Package(listed); p.CreateControl(); return p; });
             Assert.True(Ui.WaitFor(() => !panel.DataQueryInProgress));
             Ui.Do(() =>
             {
-                var package = Ui.Get<EditorPackage>(panel, "package");
-                package.Files.Add(new EditorPackage.File(0, "hello.txt", source));
-                package.InstallXml = "<Script />";
+                Ui.Get<EditorPackage>(panel, "package").Files.Add(new EditorPackage.File(0, "mine.txt", source));
                 typeof(Package).GetMethod("UpdateFilesListView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, null);
-                Ui.Get<ListView>(panel, "filesListView").Items.Cast<ListViewItem>().Single().Checked = true;
+                Ui.Get<ListView>(panel, "filesListView").Items["mine.txt"].Checked = true;
                 typeof(Package).GetMethod("applyButton_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
             });
             string zip = Path.Combine(LogServiceStandIn.UpdatesFolder, name + ".zip");
             Assert.True(Ui.WaitFor(() => { WizardTests.CloseMessageBoxes(); return File.Exists(zip) && !panel.DataQueryInProgress; }));
-            var entry = StorePackage.ClientXmlToStorePackageXmlFromString(File.ReadAllText(Path.Combine(LogServiceStandIn.UpdatesFolder, "public.xml"))).Single(p => p.SoftwareId == softwareId);
+            Ui.Do(() => { panel.Dispose(); packages.Dispose(); dialog.Dispose(); });
+            var entry = StorePackage.ClientXmlToStorePackageXmlFromString(File.ReadAllText(Path.Combine(LogServiceStandIn.UpdatesFolder, "public.xml"))).Single(p => p.SoftwareId == 2);
             Assert.Equal(name + ".zip", entry.Name);
-            Assert.Equal("1.0.0.1", entry.Version.ToString());
-            using (var archive = ZipFile.OpenRead(zip))
-                Assert.Equal("published", new StreamReader(archive.GetEntry("files/hello.txt").Open()).ReadToEnd());
-            Ui.Do(() => { panel.Dispose(); packages.Dispose(); });
+            Assert.Equal("2.1.0.1", entry.Version.ToString());
+
+            fixture.Settings.SetSetting("UpdaterServerURL", new Uri(LogServiceStandIn.UpdatesFolder + "/").AbsoluteUri);
+            try
+            {
+                fixture.Installer.StartInstall(entry);
+                Assert.True(Ui.WaitFor(() => !fixture.Installer.IsWorkInProgress(), 60));
+                string tools = Path.Combine(fixture.ProgramFiles, "Tools");
+                Assert.Equal(new[] { "mine", "Tool 2.0", "2.1.0.1" }, new[] { "mine.txt", "tool.txt", "installed.txt" }.Select(f => File.Exists(Path.Combine(tools, f)) ? File.ReadAllText(Path.Combine(tools, f)).Trim() : null));
+            }
+            finally
+            {
+                var installed = fixture.Installer.GetUninstallablePackages().SingleOrDefault(p => p.SoftwareId == 2);
+                if (installed != null) fixture.Installer.StartUninstall(installed);
+                Ui.WaitFor(() => !fixture.Installer.IsWorkInProgress());
+                fixture.Settings.SetSetting("UpdaterServerURL", ServiceFixture.UpdateServerUrl);
+            }
         }
 
+        /// <summary>
+        /// The tools window as the tray menu opens it (Program.ShowMainForm): the package list loads
+        /// and the tree switches the panels.
+        /// </summary>
         [Fact]
-        public void TheToolsWindowShowsThePanelOfTheSelectedNode()
+        public void TheToolsWindowOpensOnTheLoadedPackageList()
         {
-            var main = Ui.Do(() => { var m = new GalbeMex.Toolbox.Desktop.Forms.Main(); m.Show(); return m; });
+            Ui.Do(() => Ui.Call(Ui.Program, "ShowMainForm"));
+            var main = (Form)Ui.Program.GetField("mainForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             try
             {
                 var tree = GalbeMex.Toolbox.Desktop.Forms.Main.TreeView;
-                Assert.True(Ui.Do(() => ((Control)GalbeMex.Toolbox.Desktop.Forms.Main.PackagesNode.Tag).Visible));
+                var packages = (Packages)GalbeMex.Toolbox.Desktop.Forms.Main.PackagesNode.Tag;
+                var list = Ui.Get<ListView>(packages, "packagesListView");
+                Assert.True(Ui.WaitFor(() => list.Items.Cast<ListViewItem>().Any(i => i.SubItems[3].Text == "tools_2.0.0.0")));
+                Assert.False(Ui.Do(() => packages.ShowMessage), Ui.Do(() => packages.MessageText));
+                Assert.True(Ui.Do(() => packages.Visible));
                 Ui.Do(() => tree.SelectedNode = tree.Nodes["InstalledPackages"]);
-                Assert.True(Ui.Do(() => tree.Nodes["InstalledPackages"].Tag is InstalledPackages && ((Control)tree.Nodes["InstalledPackages"].Tag).Visible && !((Control)GalbeMex.Toolbox.Desktop.Forms.Main.PackagesNode.Tag).Visible));
+                Assert.True(Ui.Do(() => tree.Nodes["InstalledPackages"].Tag is InstalledPackages && ((Control)tree.Nodes["InstalledPackages"].Tag).Visible && !packages.Visible));
                 Assert.Null(GalbeMex.Toolbox.Desktop.Forms.Main.GetPanelControl(new EditorPackage { Id = -1 }));
             }
             finally

@@ -40,7 +40,6 @@ namespace GalbeMex.Toolbox.Desktop.Forms
                     control.Visible = control == e.Node.Tag;
             };
             TreeView.SelectedNode = PackagesNode;
-            packages.StartDataQuery();
         }
 
         /// <summary>

@@ -103,15 +103,15 @@ namespace GalbeMex.Tests.Desktop
             try
             {
                 fixture.Installer.StartInstall(entry);
-                Assert.True(Ui.WaitFor(() => !fixture.Installer.IsWorkInProgress(), 60));
                 string tools = Path.Combine(fixture.ProgramFiles, "Tools");
+                Assert.True(Ui.WaitFor(() => fixture.Installer.GetUninstallablePackages().Any(p => p.Name == entry.Name), 150));
                 Assert.Equal(new[] { "mine", "Tool 2.0", "2.1.0.1" }, new[] { "mine.txt", "tool.txt", "installed.txt" }.Select(f => File.Exists(Path.Combine(tools, f)) ? File.ReadAllText(Path.Combine(tools, f)).Trim() : null));
             }
             finally
             {
                 var installed = fixture.Installer.GetUninstallablePackages().SingleOrDefault(p => p.SoftwareId == 2);
                 if (installed != null) fixture.Installer.StartUninstall(installed);
-                Ui.WaitFor(() => !fixture.Installer.IsWorkInProgress());
+                Ui.WaitFor(() => !fixture.Installer.GetUninstallablePackages().Any(p => p.SoftwareId == 2), 150);
                 fixture.Settings.SetSetting("UpdaterServerURL", ServiceFixture.UpdateServerUrl);
             }
         }

@@ -20,6 +20,10 @@ namespace GalbeMex.Tests.Desktop
             var ready = new ManualResetEvent(false);
             var thread = new Thread(() =>
             {
+                // Under Mono an exception in a window procedure (its TextBox throws now and then
+                // while its handle is made) otherwise ends this message loop (Application.Exit), and
+                // every later call would wait for it forever.
+                Application.ThreadException += (s, e) => Console.Error.WriteLine(e.Exception);
                 form = new Form();
                 IntPtr handle = form.Handle;
                 ready.Set();

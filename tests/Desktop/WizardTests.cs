@@ -31,40 +31,84 @@ namespace GalbeMex.Tests.Desktop
             return boxes.Count == 0;
         }
 
+        /// <summary>
+        /// Presses a wizard button on the UI thread; false when the UI thread does not come back.
+        /// </summary>
+        private static bool Press(AddRemovePrograms argWizard, string argButton)
+        {
+            return System.Threading.Tasks.Task.Run(() => Ui.Do(() => Ui.Get<Button>(argWizard, argButton).PerformClick())).Wait(60000);
+        }
+
+        /// <summary>
+        /// Ticks the named rows of page 1, presses Next and waits for page 2 to finish; the reports
+        /// of the jobs that ran. (Under Mono a job's report delivery to the log web service now and
+        /// then stalls for its one-minute timeout, and the next job waits for it.)
+        /// </summary>
+        private static System.Collections.Generic.List<Report> RunWizard(AddRemovePrograms argWizard, params string[] argSoftwares)
+        {
+            var list = Ui.Get<ListView>(argWizard.Pages[0], "softwaresLV");
+            Assert.True(Ui.WaitFor(() => argSoftwares.All(s => list.Items.Cast<ListViewItem>().Any(i => i.Text == s))));
+            Ui.Do(() => list.Items.Cast<ListViewItem>().Where(i => argSoftwares.Contains(i.Text)).ToList().ForEach(i => i.Checked = true));
+            Assert.True(Press(argWizard, "nextButton"), "the wizard hangs");
+            Assert.True(Ui.WaitFor(() => Ui.Get<bool>(argWizard.Pages[1], "finished") && argWizard.ReportIDs.Count == argSoftwares.Length, 150));
+            return Ui.Do(() => Ui.Get<System.Collections.Generic.Dictionary<Guid, Report>>(argWizard.Pages[1], "reports").Values.ToList());
+        }
+
         [Fact]
-        public void TheInstallWizardInstallsTheTickedPackage()
+        public void TheWizardInstallsAndUninstallsTwoTickedPackages()
         {
             var wizard = Ui.Do(() => { var w = new AddRemovePrograms(AddRemovePrograms.Modes.Install); w.Show(); return w; });
             try
             {
-                var page1 = wizard.Pages[0];
-                var list = Ui.Get<ListView>(page1, "softwaresLV");
-                Assert.True(Ui.WaitFor(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == "Tools")));
                 Assert.False(Ui.Do(() => Ui.Get<Button>(wizard, "nextButton").Enabled));
-                Ui.Do(() => list.Items.Cast<ListViewItem>().Single(i => i.Text == "Tools").Checked = true);
-                Ui.Do(() => Ui.Get<Button>(wizard, "nextButton").PerformClick());
-
+                var reports = RunWizard(wizard, "Tools", "Hello");
+                Assert.Equal(new[] { Report.StatusEnum.Finished, Report.StatusEnum.Finished }, reports.Select(r => r.Status).ToArray());
                 var page2 = wizard.Pages[1];
-                Assert.True(Ui.WaitFor(() => Ui.Get<bool>(page2, "finished")));
-                var reports = Ui.Get<System.Collections.Generic.Dictionary<Guid, Report>>(page2, "reports");
-                Assert.Single(wizard.ReportIDs);
-                Assert.Equal(Report.StatusEnum.Finished, reports.Values.Single().Status);
                 Assert.Equal("Telepítés befejezve.", Ui.Do(() => page2.HeaderText));
                 Assert.True(Ui.Do(() => page2.NextButtonEnabled && !page2.CancelButtonEnabled));
                 Assert.Equal("Tool 2.0", File.ReadAllText(Path.Combine(fixture.ProgramFiles, "Tools/tool.txt")).Trim());
+                Assert.Equal("Hello 1.0", File.ReadAllText(Path.Combine(fixture.ProgramFiles, "Hello/hello.txt")).Trim());
 
                 Assert.True(Ui.WaitFor(() => CloseMessageBoxes() && Ui.Get<Button>(wizard, "nextButton").Enabled));
-                Ui.Do(() => Ui.Get<Button>(wizard, "nextButton").PerformClick());
+                Assert.True(Press(wizard, "nextButton"));
                 Assert.Equal("&Bezár", Ui.Do(() => Ui.Get<Button>(wizard, "cancelButton").Text));
-                Ui.Do(() => Ui.Get<Button>(wizard, "cancelButton").PerformClick());
+                Assert.True(Press(wizard, "cancelButton"));
                 Assert.True(Ui.Do(() => wizard.IsDisposed || !wizard.Visible));
+
+                wizard = Ui.Do(() => { var w = new AddRemovePrograms(AddRemovePrograms.Modes.Uninstall); w.Show(); return w; });
+                Assert.Equal(new[] { Report.StatusEnum.Finished, Report.StatusEnum.Finished }, RunWizard(wizard, "Tools", "Hello").Select(r => r.Status).ToArray());
+                Assert.False(Directory.Exists(Path.Combine(fixture.ProgramFiles, "Tools")) || Directory.Exists(Path.Combine(fixture.ProgramFiles, "Hello")));
+            }
+            finally
+            {
+                Ui.WaitFor(() => CloseMessageBoxes());
+                Ui.Do(() => wizard.Dispose());
+                foreach (var package in fixture.Installer.GetUninstallablePackages())
+                    fixture.Installer.StartUninstall(package);
+                Ui.WaitFor(() => !fixture.Installer.GetUninstallablePackages().Any(), 150);
+            }
+        }
+
+        [Fact]
+        public void TheUpdatePageComesUpWithTheNewerVersionTickedAndNextEnabled()
+        {
+            var hello = fixture.Installer.GetInstallablePackages().Single(p => p.SoftwareName == "Hello");
+            fixture.Installer.StartInstall(hello);
+            Assert.True(Ui.WaitFor(() => fixture.Installer.GetUninstallablePackages().Any(p => p.SoftwareName == "Hello"), 150));
+            fixture.Settings.SetSetting("CustomerId", "12345676241");
+            var wizard = Ui.Do(() => { var w = new AddRemovePrograms(AddRemovePrograms.Modes.Update); w.Show(); return w; });
+            try
+            {
+                var list = Ui.Get<ListView>(wizard.Pages[0], "softwaresLV");
+                Assert.True(Ui.WaitFor(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == "Hello" && i.Checked)));
+                Assert.True(Ui.Do(() => Ui.Get<Button>(wizard, "nextButton").Enabled));
             }
             finally
             {
                 Ui.Do(() => wizard.Dispose());
-                var tools = fixture.Installer.GetUninstallablePackages().SingleOrDefault(p => p.SoftwareName == "Tools");
-                if (tools != null) fixture.Installer.StartUninstall(tools);
-                Ui.WaitFor(() => !fixture.Installer.IsWorkInProgress());
+                fixture.Settings.SetSetting("CustomerId", "");
+                fixture.Installer.StartUninstall(fixture.Installer.GetUninstallablePackages().Single(p => p.SoftwareName == "Hello"));
+                Ui.WaitFor(() => !fixture.Installer.GetUninstallablePackages().Any(p => p.SoftwareName == "Hello"), 150);
             }
         }
 

@@ -40,7 +40,13 @@ namespace GalbeMex.Forms
             prevButton.Click += (s, e) => { currentPage.OnPrevButtonClick(); MovePage(-1); };
             nextButton.Click += (s, e) => { currentPage.OnNextButtonClick(); MovePage(1); };
             cancelButton.Click += (s, e) => currentPage.OnCancel();
-            Load += (s, e) => { if (pages.Count > 0) SetCurrentPage(pages[0]); };
+            Load += (s, e) =>
+            {
+                // Each page gets its handle now, so that a page not shown yet can already pass calls
+                // from other threads to the UI thread (InvokeRequired, BeginInvoke).
+                foreach (WizardPage page in pages) page.CreateControl();
+                if (pages.Count > 0) SetCurrentPage(pages[0]);
+            };
         }
 
         /// <summary>

@@ -138,11 +138,34 @@ namespace GalbeMex.Tests.Toolbox
         {
             string system = GalbeMex.Tests.Service.ServiceFixture.RepositoryFile("stubs/system");
             File.Delete(Path.Combine(system, "registered.txt"));
+            Directory.CreateDirectory(Path.Combine(dir, "Mine"));
             var command = new InstallComDlls();
-            command.Files.Add(Path.Combine(dir, "a.dll"));
+            command.Files.Add(@"%TARGET%\Mine\com.dll");
             command.Files.Add(Path.Combine(dir, "b.dll"));
-            Assert.Equal(Report.Row.StatusEnum.Finished, Run(command, new Dictionary<string, string> { { "system", system } }).Status);
-            Assert.Equal(new[] { "/s " + Path.Combine(dir, "a.dll"), "/s " + Path.Combine(dir, "b.dll") }, File.ReadAllLines(Path.Combine(system, "registered.txt")));
+            Assert.Equal(Report.Row.StatusEnum.Finished, Run(command, new Dictionary<string, string> { { "system", system }, { "TARGET", dir } }).Status);
+            Assert.Equal(new[] { "/s " + dir + @"\Mine\com.dll", "/s " + Path.Combine(dir, "b.dll") }, File.ReadAllLines(Path.Combine(system, "registered.txt")));
+        }
+
+        /// <summary>
+        /// Needs the README's InstallUtil.exe stand-in in the framework directory.
+        /// </summary>
+        [Fact]
+        public void InstallServiceRunsTheInstallersOfTheAssembly()
+        {
+            Assert.True(File.Exists(GalbeMex.Core.Utils.Utils.GetFrameworkDirectory() + "InstallUtil.exe"), "README: link stubs/system/InstallUtil.exe into the framework directory");
+            string svc = Path.Combine(dir, "Svc");
+            Directory.CreateDirectory(svc);
+            var compiled = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+                new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", "System.Configuration.Install.dll" }, Path.Combine(svc, "MySvc.exe")) { GenerateExecutable = true },
+                "using System.Collections; using System.ComponentModel; using System.IO;" +
+                "[RunInstaller(true)] public class MyInstaller : System.Configuration.Install.Installer {" +
+                "  public override void Install(IDictionary argState) { base.Install(argState); File.WriteAllText(Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), \"installed.txt\"), \"installed\"); System.Console.WriteLine(\"MyInstaller ran\"); } }" +
+                "public static class Program { public static void Main() { } }");
+            Assert.Empty(compiled.Errors);
+            var row = Run(new InstallService { FilePath = @"%TARGET%\Svc\MySvc.exe" }, new Dictionary<string, string> { { "TARGET", dir } });
+            Assert.Equal(Report.Row.StatusEnum.Finished, row.Status);
+            Assert.Contains("MyInstaller ran", string.Join("\n", row.Messages.Select(m => m.Text)));
+            Assert.Equal("installed", File.ReadAllText(Path.Combine(svc, "installed.txt")));
         }
 
         [Fact]

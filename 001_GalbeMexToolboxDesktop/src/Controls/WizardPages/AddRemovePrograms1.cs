@@ -248,9 +248,9 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
             // Sorting is ascending from the designer, so this re-sorts the items by their text,
             // the software name.
             softwaresLV.Sort();
-            // Rows added already checked raise no ItemChecked under Mono, so Next is set here as
-            // the ItemChecked handler sets it.
-            this.NextButtonEnabled = softwaresLV.CheckedItems.Count > 0;
+            // Rows added already checked raise no ItemChecked under Mono, so its handler sets Next
+            // here.
+            softwaresLV_ItemChecked(softwaresLV, null);
 
             base.OnDataArrived();
         }

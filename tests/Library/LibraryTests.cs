@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using GalbeMex.Collections;
 using GalbeMex.Diag;
@@ -20,9 +21,14 @@ namespace GalbeMex.Tests.Library
             {
                 Log.WriteEventHandler handler = writer.Write;
                 Log.WriteEvent += handler;
-                Log.WriteInfo("first\trow", false);
+                // Another program holds the file for a second: the row is written after it.
+                using (new FileStream(file, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+                {
+                    Log.WriteInfo("first\trow", false);
+                    Thread.Sleep(1000);
+                }
                 Log.WriteEvent -= handler;
-                for (int i = 0; i < 50 && !File.Exists(file); i++) Thread.Sleep(100);
+                for (int i = 0; i < 100 && new FileInfo(file).Length == 0; i++) Thread.Sleep(100);
             }
             string[] fields = File.ReadAllLines(file)[0].Split('\t');
             Assert.Equal("Info", fields[4]);
@@ -60,6 +66,42 @@ namespace GalbeMex.Tests.Library
             Assert.Equal(false, table.Rows[1]["ACTIVE"]);
             Assert.Null(GalbeMex.Data.DBF.ReadTable(directory, "people.dbf", "NAME", "MISSING"));
             Assert.Empty(GalbeMex.Data.DBF.ReadDBF(Path.Combine(directory, "missing.dbf"), new[] { "NAME" }).Rows);
+
+            // One row of an empty datetime, a 'T' logical, a memo, a number and a float, read where
+            // the decimal separator is a comma.
+            var fields = new[] { Tuple.Create("T", 'T', new byte[8]), Tuple.Create("L", 'L', new[] { (byte)'T' }), Tuple.Create("M", 'M', Encoding.ASCII.GetBytes("         1")),
+                Tuple.Create("C", 'C', Encoding.ASCII.GetBytes("after")), Tuple.Create("N", 'N', Encoding.ASCII.GetBytes(" 12.50")), Tuple.Create("F", 'F', Encoding.ASCII.GetBytes("1.5")) };
+            var header = new MemoryStream();
+            var w = new BinaryWriter(header);
+            w.Write(new byte[] { 3, 124, 1, 1 });
+            w.Write(1);
+            w.Write((short)(33 + 32 * fields.Length));
+            w.Write((short)(1 + fields.Sum(f => f.Item3.Length)));
+            w.Write(new byte[20]);
+            foreach (var f in fields)
+            {
+                var descriptor = new byte[32];
+                Encoding.ASCII.GetBytes(f.Item1).CopyTo(descriptor, 0);
+                descriptor[11] = (byte)f.Item2;
+                descriptor[16] = (byte)f.Item3.Length;
+                w.Write(descriptor);
+            }
+            w.Write(new byte[] { 13, 32 });
+            foreach (var f in fields) w.Write(f.Item3);
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dbf");
+            File.WriteAllBytes(file, header.ToArray());
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("hu-HU");
+            try
+            {
+                var row = GalbeMex.Data.DBF.ReadDBF(file, fields.Select(f => f.Item1).ToArray()).Rows[0];
+                Assert.Equal(new object[] { DBNull.Value, true, DBNull.Value, "after", 12.50m, 1.5 }, row.ItemArray);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
         }
 
         [Fact]

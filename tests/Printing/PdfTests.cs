@@ -38,6 +38,11 @@ namespace GalbeMex.Tests.Printing
             string page1 = Encoding.ASCII.GetString(new iTextSharp.text.pdf.PdfReader(pdf).GetPageContent(1));
             Assert.Equal(2, Regex.Matches(page1, @"/F\d+ 12 Tf").Cast<Match>().Select(m => m.Value).Distinct().Count());
             File.Delete(pdf);
+
+            // A page length of 11 lines (ESC C 0 11) does not hold over into the next parse.
+            byte[] paged = Encoding.ASCII.GetBytes("\u001bC\u0000\u000bHello\r\n");
+            Assert.Equal(1, document.Parse(new MemoryStream(paged), null));
+            Assert.Equal(1, document.Parse(new MemoryStream(paged), null));
         }
 
         [Fact]

@@ -214,7 +214,7 @@ namespace GalbeMex.Controls
     /// </summary>
     [DefaultValue(false)]
     public bool Required { get; set; }
-    private string requiredErrorText;
+    private string requiredErrorText = "A mezőt kötelező kitölteni!";
     /// <summary>
     /// Alap hibaüzenet ha nem lett megadva valami kötelező.
     /// </summary>
@@ -331,10 +331,12 @@ namespace GalbeMex.Controls
         validating = false;
         return;
       }
-      // Clears the previous message before the Mode check writes its own.
+      // Clears the previous message before the Mode check writes its own. A blank field that is
+      // not required has nothing to check.
       ErrorText = "";
+      if (IsEmpty()) valid = true;
       // Mégegyszer validál aszerint hogy mi le lett beállítva eddig
-      switch (Mode)
+      else switch (Mode)
       {
         case Modes.String:
           valid = true;
@@ -413,7 +415,7 @@ namespace GalbeMex.Controls
     private bool ValidateTaxNumber()
     {
       // Dashes and spaces are removed first, so 12345676-2-41 and 12345676241 are checked alike.
-      string lStr = box.Text.Replace("-", "").Replace(" ", "");
+      string lStr = Text.Replace("-", "").Replace(" ", "");
       // Hiba: a hossz nem jó
       if (lStr.Length != 11)
       {
@@ -463,7 +465,7 @@ namespace GalbeMex.Controls
     {
       // Path.GetFullPath throws on a badly formed path; only the format is tested, not whether the
       // file exists.
-      try { Path.GetFullPath(box.Text); }
+      try { Path.GetFullPath(Text); }
       catch
       {
         ErrorText = "Hibás fájl útvonal formátum!";
@@ -685,8 +687,8 @@ namespace GalbeMex.Controls
     }
     protected override bool IsEmpty()
     {
-      // Whitespace-only text counts as empty for Required.
-      return String.IsNullOrWhiteSpace(textBox.Text);
+      // Whitespace-only text counts as empty for Required, and so does a showing hint.
+      return String.IsNullOrWhiteSpace(Text);
     }
     #endregion
 

@@ -208,6 +208,7 @@ namespace GalbeMex.Controls
         /// </summary>
         private void ESCDocumentView_MouseWheel(object sender, MouseEventArgs e)
         {
+            controlDown = (ModifierKeys & Keys.Control) == Keys.Control;
             if (controlDown)
             {
                 if (e.Delta > 0)
@@ -253,15 +254,15 @@ namespace GalbeMex.Controls
             {
                 return toolStripPanel;
             }
-            // Moves the tool strip from the old panel to the new one. Assigning the current panel
-            // does nothing.
+            // Moves the tool strip from the old panel to the new one; null only takes it out of the
+            // old one. Assigning the current panel does nothing.
             set
             {
                 if (toolStripPanel == value)
                 {
                     return;
                 }
-                if (value != null && toolStripPanel != null && toolStrip != null)
+                if (toolStripPanel != null && toolStrip != null)
                 {
                     if (toolStripPanel.Controls.Contains(toolStrip))
                     {
@@ -269,7 +270,8 @@ namespace GalbeMex.Controls
                     }
                 }
                 toolStripPanel = value;
-                toolStripPanel.Controls.Add(toolStrip);
+                if (toolStripPanel != null)
+                    toolStripPanel.Controls.Add(toolStrip);
             }
         }
 
@@ -296,7 +298,7 @@ namespace GalbeMex.Controls
         /// <summary>
         /// A zoom of 0 is ignored, so bad combo text leaves the preview zoom as it was. The text is
         /// rounded to whole percent, while the preview gets the exact value: 99.0 gives "99%" and
-        /// Zoom 0.99.
+        /// Zoom 0.99. Text that already reads this zoom, such as a number being typed, is kept.
         /// </summary>
         private void SetZoom(double argZoom)
         {
@@ -304,7 +306,8 @@ namespace GalbeMex.Controls
             {
                 return;
             }
-            zoomToolStripComboBox.Text = argZoom.ToString("0") + "%";
+            if (GetZoom() != argZoom)
+                zoomToolStripComboBox.Text = argZoom.ToString("0") + "%";
             printPreviewControl.Zoom = argZoom / 100;
         }
 
@@ -331,11 +334,12 @@ namespace GalbeMex.Controls
 
         /// <summary>
         /// The preview and each real print run go through the page events again, so drawing must
-        /// start from the first page every time.
+        /// start from the first page every time, or from the first page of a range chosen in the
+        /// print dialog.
         /// </summary>
         private void printDocument_BeginPrint(object sender, PrintEventArgs e)
         {
-            pageIndex = 0;
+            pageIndex = printDocument.PrinterSettings.PrintRange == PrintRange.SomePages ? printDocument.PrinterSettings.FromPage - 1 : 0;
         }
 
         bool prevLandscape;
@@ -354,7 +358,7 @@ namespace GalbeMex.Controls
                 escDocument.DrawPage(pageIndex, e.Graphics);
             }
             pageIndex++;
-            e.HasMorePages = pageIndex < escDocument.PageCount;
+            e.HasMorePages = pageIndex < escDocument.PageCount && (printDocument.PrinterSettings.PrintRange != PrintRange.SomePages || pageIndex < printDocument.PrinterSettings.ToPage);
             if (e.HasMorePages)
             {
                 switch (escDocument.Pages[pageIndex].Orientation)
@@ -435,6 +439,13 @@ namespace GalbeMex.Controls
                 case ESCDocument.StatusCode.FinishedWithErrors:
                     parseStatusLabel.Text = "Feldolgozás kész.";
                     parseProgressBar.Value = parseProgressBar.Maximum;
+                    // As above; the orientation is not read back from the settings, which throw
+                    // where no printer is installed.
+                    if (escDocument.PageCount > 0)
+                    {
+                        prevLandscape = escDocument.Pages[0].Orientation == ESCDocument.OrientationCode.Landscape;
+                        printDocument.DefaultPageSettings.Landscape = prevLandscape;
+                    }
                     printPreviewControl.Document = printDocument;
                     printPreviewControl.Rows = Math.Max(escDocument.PageCount, 1);
                     ShowErrors();
@@ -487,6 +498,8 @@ namespace GalbeMex.Controls
             if (printDialog.ShowDialog()==DialogResult.OK)
             {
                 printDocument.Print();
+                // The chosen range holds for this print only; the preview shows every page.
+                printDocument.PrinterSettings.PrintRange = PrintRange.AllPages;
             }
         }
 

@@ -22,10 +22,9 @@ namespace GalbeMex.Controls
     {
       ea.DrawBackground();
       ea.DrawFocusRectangle();
-      // Without an ImageList, only the background and the focus rectangle are drawn.
-      if ( imageList == null ) return;
       ComboBoxItem lItem;
-      Size lImageSize = imageList.ImageSize;
+      // Without an ImageList the entries are drawn as text only.
+      Size lImageSize = imageList == null ? Size.Empty : imageList.ImageSize;
       Rectangle lBounds = ea.Bounds;
       try
       { 
@@ -33,7 +32,7 @@ namespace GalbeMex.Controls
         // catch below.
         lItem= (ComboBoxItem)Items[ea.Index];
 
-        if ( lItem.ImageIndex != -1 )
+        if ( lItem.ImageIndex != -1 && imageList != null )
         {
           imageList.Draw( ea.Graphics, lBounds.Left, lBounds.Top, lItem.ImageIndex);
           // The text starts right after the image, offset by the width in the list's ImageSize.

@@ -59,9 +59,10 @@ namespace GalbeMex.Controls
                 {
                     if (waitPanel != null)
                     {
-                        // Hiding discards the overlay. The next show rebuilds it with the current
-                        // size and waitText.
+                        // Hiding discards the overlay and frees its window handles. The next show
+                        // rebuilds it with the current size and waitText.
                         Controls.Remove(waitPanel);
+                        waitPanel.Dispose();
                     }
                     waitPanel = null;
                 }
@@ -100,11 +101,16 @@ namespace GalbeMex.Controls
             get { return showMessage;}
             set 
             {
-                // Each true builds a new overlay. Its label starts with the loading text until
-                // MessageText is set.
+                // Each true builds a new overlay in place of the one shown. Its label starts with
+                // the loading text until MessageText is set.
                 showMessage = value;
                 if (showMessage)
                 {
+                    if (messagePanel != null)
+                    {
+                        Controls.Remove(messagePanel);
+                        messagePanel.Dispose();
+                    }
                     this.messagePanel  = new System.Windows.Forms.Panel();
                     Controls.Add(messagePanel);
                     messagePanel.Dock  = DockStyle.Fill;
@@ -125,6 +131,7 @@ namespace GalbeMex.Controls
                     if (messagePanel != null)
                     {
                         Controls.Remove(messagePanel);
+                        messagePanel.Dispose();
                     }
                     messagePanel = null;
                 }

@@ -29,8 +29,9 @@ namespace GalbeMex.Core
 
             result = String.Compare(l1.SubItems[column].Text,
                                     l2.SubItems[column].Text);
-            // Only x's subitem count bounds the loop, so y needs at least as many subitems.
-            int l1Count = l1.SubItems.Count;
+            // The shorter row's subitem count bounds the loop, so both orders compare the same
+            // columns.
+            int l1Count = Math.Min(l1.SubItems.Count, l2.SubItems.Count);
             for (int counter = 0; result == 0 && counter < l1Count; counter++)
             {
                 if( counter != column)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 
@@ -536,8 +537,9 @@ namespace GalbeMex.Data
                     case 'M':
                         break;
                 }
-                // For 'E', 'M' or an unknown type, dc stays null here.
-                dt.Columns.Add(dc);
+                // For 'E', 'M' or an unknown type, dc stays null here and the column is added
+                // untyped; its values stay DBNull.
+                dt.Columns.Add(dc ?? new DataColumn(fd.fieldName));
             }
 
             ((FileStream)br.BaseStream).Seek(oHeader.headerLen, SeekOrigin.Begin);
@@ -563,13 +565,16 @@ namespace GalbeMex.Data
                         switch (fieldDescriptors[j].fieldType)
                         {
                             case 'E':
-                            case 'M': break;
+                            case 'M':
+                            default:
+                                r.ReadBytes(fieldDescriptors[j].fieldLen);
+                                break;
                             case 'N':
                                 // A numeric field that is blank or does not parse is stored as 0,
-                                // not as DBNull.
+                                // not as DBNull. The file always uses a dot as decimal separator.
                                 string h = e.GetString(r.ReadBytes(fieldDescriptors[j].fieldLen));
                                 Decimal n;
-                                if (Decimal.TryParse(h, out n))
+                                if (Decimal.TryParse(h, NumberStyles.Number, CultureInfo.InvariantCulture, out n))
                                 {
                                     dr[indexes[j]] = n;
                                 }
@@ -598,14 +603,14 @@ namespace GalbeMex.Data
                                 // The first 4 bytes are a Julian day number and the next 4 are
                                 // milliseconds since midnight. Multiplying by 10000 gives ticks.
                                 // Example: 3600000 ms is 36000000000 ticks, which is one hour.
+                                // An empty value (day 0) becomes DBNull.
                                 Int64 lJDN = r.ReadInt32();
                                 Int64 lTime = r.ReadInt32() * 10000L;
-                                dr[indexes[j]] = JulianToDateTime(lJDN).AddTicks(lTime);
+                                dr[indexes[j]] = lJDN == 0 ? (object)DBNull.Value : JulianToDateTime(lJDN).AddTicks(lTime);
                                 break;
                             case 'L':
-                                // 89 is the ASCII code of 'Y'. Any other byte, including 'T', is
-                                // read as false.
-                                if (89 == r.ReadByte())
+                                // 'Y', 'y', 'T' and 't' are true; any other byte is read as false.
+                                if ("YyTt".IndexOf((char)r.ReadByte()) >= 0)
                                 {
                                     dr[indexes[j]] = true;
                                 }
@@ -617,7 +622,7 @@ namespace GalbeMex.Data
                             case 'F':
                                 string val = System.Text.Encoding.ASCII.GetString(r.ReadBytes(fieldDescriptors[j].fieldLen));
                                 double d2;
-                                if (double.TryParse(val, out d2))
+                                if (double.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d2))
                                 {
                                     dr[indexes[j]] = d2;
                                 }

@@ -306,9 +306,14 @@ namespace GalbeMex.Diag {
 						} catch(Exception) {
 							// Errors are counted, and more than five within the ten-minute window
 							// set stopSignal, which ends both loops; after that Write silently
-							// drops rows because the thread is no longer alive.
+							// drops rows because the thread is no longer alive. Otherwise the row
+							// is sent again after 3 seconds through a new client.
 							iErrorCount++;
 							if(iErrorCount > 5) stopSignal = true;
+							else {
+								Thread.Sleep(3000);
+								break;
+							}
 						}
 					}
 				}
@@ -479,8 +484,10 @@ namespace GalbeMex.Diag {
 					} catch(ThreadAbortException) {
 						stopSignal = true;
 					} catch(Exception) {
+						// The row stays queued and is written again after 3 seconds.
 						iErrorCount++;
 						if(iErrorCount > 5) stopSignal = true;
+						else Thread.Sleep(3000);
 					}
 				}
 			}
@@ -563,8 +570,10 @@ namespace GalbeMex.Diag {
 					} catch(ThreadAbortException) {
 						stopSignal = true;
 					} catch(Exception) {
+						// The row stays queued and is written again after 3 seconds.
 						iErrorCount++;
 						if(iErrorCount > 5) stopSignal = true;
+						else Thread.Sleep(3000);
 					}
 				}
 			}

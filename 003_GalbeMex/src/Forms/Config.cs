@@ -82,9 +82,9 @@ namespace GalbeMex.Forms
         }
 
         /// <summary>
-        /// The edited cell is written to the setting of the same row's name. The value must match
-        /// the setting's type. A mismatch or unknown name throws, is only logged, and leaves the
-        /// old value.
+        /// The edited cell is written to the setting of the same row's name, its text converted to
+        /// the setting's type. Text that does not convert or an unknown name throws, is only logged,
+        /// and leaves the old value.
         /// </summary>
         private void settingsDGV_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
@@ -92,7 +92,7 @@ namespace GalbeMex.Forms
             {
                 string name = settingsDGV[nameColumn.Index, e.RowIndex].Value.ToString();
                 object val = settingsDGV[valueColumn.Index, e.RowIndex].Value;
-                settings[name] = val;
+                settings[name] = TypeDescriptor.GetConverter(settings.Properties[name].PropertyType).ConvertFromString(Convert.ToString(val));
             }
             catch (Exception ex)
             {

@@ -169,6 +169,12 @@ namespace GalbeMex.Forms
                 showWait = value;
                 if (showWait)
                 {
+                    // An overlay already shown is replaced, not left under the new one.
+                    if (waitPanel != null)
+                    {
+                        Controls.Remove(waitPanel);
+                        waitPanel.Dispose();
+                    }
                     waitPanel = new Panel();
                     Controls.Add(waitPanel);
                     waitPanel.Left = 0;
@@ -207,6 +213,7 @@ namespace GalbeMex.Forms
                     if (waitPanel != null)
                     {
                         Controls.Remove(waitPanel);
+                        waitPanel.Dispose();
                     }
                     waitPanel = null;
                 }
@@ -230,6 +237,10 @@ namespace GalbeMex.Forms
                     // Controls may only be changed on the thread that created them, hence the
                     // Invoke.
                     Invoke(new Action(() => { waitLabel.Text = waitText; }));
+                }
+                else
+                {
+                    waitLabel.Text = waitText;
                 }
             }
         }

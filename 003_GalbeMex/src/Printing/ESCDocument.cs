@@ -446,9 +446,9 @@ public class ESCDocument
     }
 
     /// <summary>
-    /// Parses synchronously and returns the number of pages. Earlier pages and status are discarded
-    /// first. NewPage runs before the loop, so there is always at least one page, and pages.Last()
-    /// below is always safe. The stream must support Position and Length.
+    /// Parses synchronously and returns the number of pages. Earlier pages, status and page length
+    /// are discarded first. NewPage runs before the loop, so there is always at least one page, and
+    /// pages.Last() below is always safe. The stream must support Position and Length.
     /// </summary>
     public int Parse(Stream argSource, string argTarget)
     {
@@ -456,6 +456,7 @@ public class ESCDocument
         processCharDelegate = new ProcessCharDelegate(ProcessChar);
         parseStatus = new Status();
         pages.Clear();
+        pageLength = 0;
         NewPage();
         endOfFile = false;
         try

@@ -63,7 +63,9 @@ namespace GalbeMex.Toolbox
                                 }
                             }
                             serviceController.Start();
-                            serviceController.WaitForStatus(ServiceControllerStatus.Running);
+                            // A service that does not reach Running in 30 seconds throws a
+                            // TimeoutException, handled below.
+                            serviceController.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 30));
                         }
                         catch (Exception)
                         {

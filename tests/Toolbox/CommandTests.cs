@@ -47,6 +47,10 @@ namespace GalbeMex.Tests.Toolbox
             Assert.Equal(Report.Row.StatusEnum.Finished, row.Status);
             Assert.Equal("b", File.ReadAllText(Path.Combine(dir, "dst", "sub", "b.txt")));
             Assert.Equal(100f, row.Percent);
+
+            // A source directory given with a trailing separator.
+            Run(new CopyFiles { FileName = "*.txt", SourceDirectory = Path.Combine(dir, "src") + "/", TargetDirectory = Path.Combine(dir, "dst2") });
+            Assert.Equal("b", File.ReadAllText(Path.Combine(dir, "dst2", "sub", "b.txt")));
         }
 
         [Fact]
@@ -113,6 +117,15 @@ namespace GalbeMex.Tests.Toolbox
             row = Run(failing);
             Assert.Equal(Report.Row.StatusEnum.Error, row.Status);
             Assert.Contains(row.Messages, m => m.Text.EndsWith(" disk full"));
+
+            // The error line is written, and the program ends, while the report of the line before
+            // is still being published.
+            var late = new StartProcess { FileName = "/bin/sh", WorkingDirectory = dir, WaitForExit = true, LogPath = log, LogPercentMask = "PROGRESS:", LogErrorMask = "ERROR:",
+                Arguments = "-c \"echo started > setup.log; sleep 0.3; echo 'ERROR: disk full' >> setup.log\"" };
+            var report = new Report();
+            report.Rows.Add(new Report.Row(late.Id, late.Description));
+            row = late.Do(dir, report, new Dictionary<string, string>(), () => System.Threading.Thread.Sleep(800));
+            Assert.Equal(Report.Row.StatusEnum.Error, row.Status);
         }
 
         [Fact]
@@ -139,11 +152,19 @@ namespace GalbeMex.Tests.Toolbox
             string system = GalbeMex.Tests.Service.ServiceFixture.RepositoryFile("stubs/system");
             File.Delete(Path.Combine(system, "registered.txt"));
             Directory.CreateDirectory(Path.Combine(dir, "Mine"));
+            File.WriteAllText(Path.Combine(dir, "Mine", "com.dll"), "");
+            File.WriteAllText(Path.Combine(dir, "b.dll"), "");
             var command = new InstallComDlls();
             command.Files.Add(@"%TARGET%\Mine\com.dll");
             command.Files.Add(Path.Combine(dir, "b.dll"));
-            Assert.Equal(Report.Row.StatusEnum.Finished, Run(command, new Dictionary<string, string> { { "system", system }, { "TARGET", dir } }).Status);
+            var variables = new Dictionary<string, string> { { "system", system }, { "TARGET", dir } };
+            Assert.Equal(Report.Row.StatusEnum.Finished, Run(command, variables).Status);
             Assert.Equal(new[] { "/s " + dir + @"\Mine\com.dll", "/s " + Path.Combine(dir, "b.dll") }, File.ReadAllLines(Path.Combine(system, "registered.txt")));
+
+            // A library that regsvr32 can't load.
+            var missing = new InstallComDlls();
+            missing.Files.Add(Path.Combine(dir, "missing.dll"));
+            Assert.Equal(Report.Row.StatusEnum.Error, Run(missing, variables).Status);
         }
 
         /// <summary>

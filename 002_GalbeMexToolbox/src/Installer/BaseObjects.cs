@@ -91,8 +91,8 @@ namespace GalbeMex.Toolbox.Installer
 
 		/// <summary>
 		/// The system expansion runs first; the package variables are then matched
-		/// case-insensitively. Only the first occurrence of each key is replaced, so "%A%\%A%"
-		/// keeps its second "%A%".
+		/// case-insensitively. Every occurrence of each key is replaced, so "%A%\%A%" gives the
+		/// value twice.
 		/// </summary>
 		protected string ExpandEnvironmentVariables(string argSource)
 		{
@@ -107,12 +107,13 @@ namespace GalbeMex.Toolbox.Installer
 
 				index = lowerNormal.IndexOf(lower);
 
-				if (index >= 0)
+				while (index >= 0)
 				{
 					ret = ret.Remove(index, lower.Length);
 					ret = ret.Insert(index, environmentVariables[key]);
 					// Refresh the lowered copy because the insert shifts later indexes.
 					lowerNormal = ret.ToLower();
+					index = lowerNormal.IndexOf(lower, index + environmentVariables[key].Length);
 				}
 			}
 

@@ -120,13 +120,15 @@ namespace GalbeMex.Toolbox.Installer
 				string placeHolder = '%' + variableName.ToLower() + '%';
 				int position = resultLower.IndexOf(placeHolder);
 
-				if (position >= 0)
+				// Every occurrence is replaced; the search goes on after the inserted value.
+				while (position >= 0)
 				{
 					result = result.Remove(position, placeHolder.Length);
 					result = result.Insert(position, this.environmentVariables[variableName]);
 					// The lower-cased copy is rebuilt after each replacement changes the length,
 					// so later indexes still line up with result.
 					resultLower = result.ToLower();
+					position = resultLower.IndexOf(placeHolder, position + this.environmentVariables[variableName].Length);
 				}
 			}
 

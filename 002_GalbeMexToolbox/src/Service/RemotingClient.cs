@@ -2,7 +2,8 @@
  * Reads and writes the background service's settings through a WCF channel over local TCP
  * (port 1482). Every call loops until it succeeds, and after any exception Reset builds a new factory and
  * channel, so callers block until the pipe answers instead of seeing an error. The typed getters
- * fetch a raw setting through GetSetting and convert it.
+ * fetch a raw setting through GetSetting and convert it; a value that does not convert throws to
+ * the caller, as GetSetting has already retried everything else.
  */
 using System;
 using System.ServiceModel;
@@ -76,6 +77,7 @@ namespace GalbeMex.Toolbox.Service {
                 }
                 catch {
                     this.Reset();
+                    throw;
                 }
             }
 
@@ -92,6 +94,7 @@ namespace GalbeMex.Toolbox.Service {
                 }
                 catch {
                     this.Reset();
+                    throw;
                 }
             }
 
@@ -109,6 +112,7 @@ namespace GalbeMex.Toolbox.Service {
                 }
                 catch {
                     this.Reset();
+                    throw;
                 }
             }
 
@@ -125,6 +129,7 @@ namespace GalbeMex.Toolbox.Service {
                 }
                 catch {
                     this.Reset();
+                    throw;
                 }
             }
 

@@ -52,8 +52,8 @@ namespace GalbeMex.Toolbox.Installer.Commands
 
 		public override void OnDo()
 		{
-			// InstallUtil output is only recorded as a message; its exit code is not checked, so
-			// the row is always marked Finished once the tool exits.
+			// InstallUtil output is recorded as a message; a nonzero exit code throws, so the row
+			// ends in Error.
 			Process process = new Process();
 			process.StartInfo.FileName = Utils.GetFrameworkDirectory() + "InstallUtil.exe";
 			process.StartInfo.Arguments = "\"" + ExpandEnvironmentVariables(FilePath) + "\"";
@@ -68,6 +68,8 @@ namespace GalbeMex.Toolbox.Installer.Commands
 			process.WaitForExit();
 
 			reportRow.AddMessage(output);
+			if (process.ExitCode != 0)
+				throw new Exception("Hiba az InstallUtil futása közben, kilépési kód: " + process.ExitCode);
 
 			reportRow.Percent = 100;
 			reportRow.Status = Report.Row.StatusEnum.Finished;

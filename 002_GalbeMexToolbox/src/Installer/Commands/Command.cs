@@ -61,7 +61,8 @@ namespace GalbeMex.Toolbox.Installer.Commands
             }
 
             reportRow.Percent = 100;
-            reportRow.Status = Report.Row.StatusEnum.Finished;
+            if (reportRow.Status != Report.Row.StatusEnum.Error)
+                reportRow.Status = Report.Row.StatusEnum.Finished;
         }
     }
     public class StopProcess : Command

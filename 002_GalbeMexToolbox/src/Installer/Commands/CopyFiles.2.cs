@@ -28,6 +28,8 @@ namespace GalbeMex.Toolbox.Installer.Commands
             {
                 sourceDirectory = Path.GetFullPath(sourceDirectory);
             }
+            // A trailing separator would be cut off with the prefix below.
+            sourceDirectory = sourceDirectory.TrimEnd('\\', '/');
 
             String targetDirectory = this.ExpandEnvironmentVariables(TargetDirectory);
 

@@ -34,6 +34,8 @@ namespace GalbeMex.Toolbox.Installer.Commands
             {
                 src = Path.GetFullPath(src);
             }
+            // A trailing separator would be cut off with the prefix below.
+            src = src.TrimEnd('\\', '/');
 
             string dst = ExpandEnvironmentVariables(TargetDirectory);
 

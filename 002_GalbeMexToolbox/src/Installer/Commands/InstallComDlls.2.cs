@@ -7,8 +7,8 @@ using System.IO;
 namespace GalbeMex.Toolbox.Installer.Commands
 {
     /// <summary>
-    /// Runs regsvr32 silently once per listed file; the exit code is never read, so a failed
-    /// registration still ends as Finished.
+    /// Runs regsvr32 silently once per listed file; a failed registration (a nonzero exit code)
+    /// throws, so the row ends as Error.
     /// </summary>
     public class InstallComDlls : Command
     {
@@ -30,10 +30,12 @@ namespace GalbeMex.Toolbox.Installer.Commands
             {
                 String actFile = this.ExpandEnvironmentVariables(file);
                 p.StartInfo.WorkingDirectory = Path.GetDirectoryName(actFile);
-                p.StartInfo.Arguments = @"/s " + actFile;
+                p.StartInfo.Arguments = "/s \"" + actFile + "\"";
 
                 p.Start();
                 p.WaitForExit();
+                if (p.ExitCode != 0)
+                    throw new Exception("Hiba a regsvr32 ('" + actFile + "') futása közben, kilépési kód: " + p.ExitCode);
 
                 this.reportRow.Percent += stepPercent;
             }

@@ -1,7 +1,8 @@
 /*
  * Registers each listed COM library by running regsvr32 silently with /s. It reuses one Process
  * object and waits for each run to exit before starting the next. Progress rises by an equal share
- * per file, and the row ends Finished once every file has run.
+ * per file, and the row ends Finished once every file has run; a nonzero exit code throws, which
+ * ends the row in Error.
  */
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -33,6 +34,8 @@ namespace GalbeMex.Toolbox.Installer.Commands
                 process.StartInfo.Arguments = "/s \"" + fn + "\"";
                 process.Start();
                 process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new System.Exception("Hiba a regsvr32 ('" + fn + "') futása közben, kilépési kód: " + process.ExitCode);
 
                 reportRow.Percent += progressPerFile;
                 Publish();

@@ -1,7 +1,7 @@
 /*
  * Registers a service assembly by running InstallUtil.exe from the framework directory on the
  * expanded FilePath, waiting for it to exit and copying its console output into the report row
- * before marking the row finished.
+ * before marking the row finished; a nonzero exit code throws, which ends the row in Error.
  */
 using System.ServiceProcess;
 using GalbeMex.Diag;
@@ -29,6 +29,8 @@ namespace GalbeMex.Toolbox.Installer.Commands
 				string output = proc.StandardOutput.ReadToEnd();
 				proc.WaitForExit();
 				this.reportRow.AddMessage(output);
+				if (proc.ExitCode != 0)
+					throw new System.Exception("Hiba az InstallUtil futása közben, kilépési kód: " + proc.ExitCode);
 			}
 
 			this.reportRow.Percent = 100;

@@ -108,8 +108,11 @@ namespace GalbeMex.Toolbox.Installer.Commands
                 DateTime prevWriteTime = DateTime.Now;
                 DateTime prevProgress = DateTime.Now;
 
-                while (!process.HasExited)
+                bool hasExited = false;
+                while (!hasExited)
                 {
+                    // Taken before the log is read, so the log is read once more after the exit.
+                    hasExited = process.HasExited;
                     Thread.Sleep(250);
 
                     if (File.Exists(logFilePath))

@@ -48,8 +48,9 @@ namespace GalbeMex.Toolbox.Installer.Commands
         {
             controller.ServiceName = this.ServiceName;
             // Start() only sends the request, so the status is polled below rather than taken as
-            // the result.
-            controller.Start();
+            // the result. A service that already runs is not started again.
+            if (controller.Status != ServiceControllerStatus.Running)
+                controller.Start();
 
             prevStatus = controller.Status;
             WriteServiceStatus();

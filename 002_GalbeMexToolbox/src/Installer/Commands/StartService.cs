@@ -66,8 +66,9 @@ namespace GalbeMex.Toolbox.Installer.Commands
             controller.ServiceName = ServiceName;
 
             // ServiceController.Start throws InvalidOperationException when the service cannot be
-            // started, and OnDo does not catch it.
-            controller.Start();
+            // started, and OnDo does not catch it. A service that already runs is not started again.
+            if (controller.Status != ServiceControllerStatus.Running)
+                controller.Start();
 
             prevStatus = controller.Status;
             WriteServiceStatus();

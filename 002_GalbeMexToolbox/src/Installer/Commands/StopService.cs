@@ -108,9 +108,10 @@ namespace GalbeMex.Toolbox.Installer.Commands
                 Log.WriteInfo(msg, false);
             }
 
-            // Overwrites any Error status set in the catch above.
+            // An Error status set in the catch above stays.
             reportRow.Percent = 100f;
-            reportRow.Status = Report.Row.StatusEnum.Finished;
+            if (reportRow.Status != Report.Row.StatusEnum.Error)
+                reportRow.Status = Report.Row.StatusEnum.Finished;
             Publish();
         }
     }

@@ -90,6 +90,21 @@ namespace GalbeMex.Tests.Service
             Assert.Contains("<SoftwareName>Hello</SoftwareName>", LocalUpdateServerGet("/packages.xml"));
             Assert.StartsWith("HTTP/1.1 404", LocalUpdateServerGet("/missing.xml"));
             Assert.StartsWith("HTTP/1.1 404", LocalUpdateServerGet("/../../../../../../etc/hostname"));
+            // A binary file comes as it is stored; one that can't be read fails only its request.
+            string data = Path.Combine(fixture.ProgramFiles, "GalbeMex/Toolbox/Installer/data.zip");
+            File.WriteAllBytes(data, new byte[] { 0x50, 0x4b, 0xff, 0x00, 0x80 });
+            using (var web = new System.Net.WebClient())
+            {
+                Assert.Equal(new byte[] { 0x50, 0x4b, 0xff, 0x00, 0x80 }, web.DownloadData("http://127.0.0.1:1480/data.zip"));
+                using (new FileStream(data, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                    var request = System.Net.WebRequest.Create("http://127.0.0.1:1480/data.zip");
+                    request.Timeout = 10000;
+                    try { Assert.Equal(0, request.GetResponse().ContentLength); }
+                    catch (System.Net.WebException e) { Assert.NotEqual(System.Net.WebExceptionStatus.Timeout, e.Status); }
+                }
+                Assert.Equal(5, web.DownloadData("http://127.0.0.1:1480/data.zip").Length);
+            }
 
             fixture.Settings.SetSetting("CustomerId", "12345676241");
             try
@@ -172,6 +187,23 @@ namespace GalbeMex.Tests.Service
             Assert.Contains(report.Rows, r => r.Status == Report.Row.StatusEnum.Error && r.Description == "Régi fájlok törlése");
             Assert.Null(Installed("Broken/installed.txt"));
             Assert.DoesNotContain(fixture.Installer.GetUninstallablePackages(), p => p.SoftwareName == "Broken");
+
+            // A package the update server lacks, on a computer with no packages.xml yet: the
+            // download ends the job, and its report is sent.
+            string packages = Path.Combine(fixture.ProgramFiles, "GalbeMex/Toolbox/Installer/packages.xml");
+            string saved = File.Exists(packages) ? File.ReadAllText(packages) : null;
+            File.Delete(packages);
+            try
+            {
+                broken.Name = "missing_1.0.0.0.zip";
+                report = RunJob(c => c.StartInstall(broken));
+                Assert.Equal(Report.Row.StatusEnum.Error, Assert.Single(report.Rows).Status);
+                Assert.NotEqual("", SentReport(report.Guid));
+            }
+            finally
+            {
+                if (saved != null) File.WriteAllText(packages, saved);
+            }
         }
     }
 }

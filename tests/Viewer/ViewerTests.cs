@@ -7,14 +7,10 @@ namespace GalbeMex.Tests.Viewer
 {
     public class ViewerTests
     {
-        /// <summary>
-        /// Kept open: the form's receive thread has no end, and waits on an open socket.
-        /// </summary>
-        private static TcpClient client;
-
         [Fact]
         public void AFrameSentToPort15001IsTheFrameTheFormHolds()
         {
+            TcpClient client;
             var form = Desktop.Ui.Do(() => new Server.Form1());
             var frame = new byte[51 * 38 * 3];
             for (int i = 0; i < frame.Length; i += 3)
@@ -39,6 +35,15 @@ namespace GalbeMex.Tests.Viewer
                     Assert.Equal(Color.FromArgb(15, 200, 2), image.GetPixel(3, 2));
                 }
             }
+
+            // The client goes: the receive thread ends. The form closes: no thread of it holds the
+            // process.
+            var thread = (System.Threading.Thread)typeof(Server.Form1).GetField("receiveThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            Assert.True(thread.IsBackground);
+            client.Close();
+            Assert.True(thread.Join(3000));
+            Desktop.Ui.Do(() => { form.Show(); form.Close(); });
+            Assert.True(Desktop.Ui.Get<bool>(form, "stopSignal"));
         }
     }
 }

@@ -18,7 +18,11 @@ namespace Server
 			InitializeComponent();
 			image = new Bitmap(51, 38);
 			receiveThread = new Thread(ReceiveThread);
+			// A thread still waiting on the socket does not keep the process alive once the form has
+			// closed.
+			receiveThread.IsBackground = true;
 			receiveThread.Start();
+			FormClosed += (s, e) => stopSignal = true;
 		}
 
 		private void ReceiveThread()
@@ -41,7 +45,10 @@ namespace Server
 					nPacketLength = s.Receive(buffer, cPosition, RemainingBytes, SocketFlags.None);
 					cPosition += nPacketLength;
 					RemainingBytes -= nPacketLength;
-				} while (cPosition < buffer.Length);
+				} while (cPosition < buffer.Length && nPacketLength > 0);
+				// Receive returns 0 once the client has closed the connection.
+				if (nPacketLength == 0)
+					break;
 
 				lock (image)
 				{

@@ -366,8 +366,8 @@ namespace GalbeMex.Toolbox.Service
                 {
                     result.Add(key, versionInfos[key]);
                 }
+                versionInfos.Clear();
             }
-            versionInfos.Clear();
             return result;
         }
 

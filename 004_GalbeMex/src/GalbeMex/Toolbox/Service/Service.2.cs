@@ -75,7 +75,8 @@ namespace GalbeMex.Toolbox.Service
                     try
                     {
                         int port = 1481 + i;
-                        channel = new TcpChannel(port);
+                        // Bound to the loopback address: only this computer's programs reach it.
+                        channel = new TcpChannel(new System.Collections.Hashtable { { "port", port }, { "bindTo", "127.0.0.1" } }, null, null);
                         ChannelServices.RegisterChannel(channel, false);
                         RemotingConfiguration.RegisterWellKnownServiceType(typeof(Controller), "ToolboxController", WellKnownObjectMode.SingleCall);
                         Microsoft.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\GalbeMex\\Toolbox", "ControllerPort", port);
@@ -252,19 +253,29 @@ namespace GalbeMex.Toolbox.Service
         {
             var context = argParameter as HttpListenerContext;
             var path = Settings.Default.InstallerDataDirectoryExpanded + context.Request.RawUrl.Replace('/', '\\');
-            if (IsInsideDirectory(Settings.Default.InstallerDataDirectoryExpanded, path) && File.Exists(path))
+            try
             {
-                var buffer = Encoding.UTF8.GetBytes(File.ReadAllText(path));
-                context.Response.ContentEncoding = Encoding.UTF8;
-                context.Response.ContentLength64 = buffer.Length;
-                context.Response.OutputStream.Write(buffer, 0, buffer.Length);
-                context.Response.OutputStream.Close();
+                if (IsInsideDirectory(Settings.Default.InstallerDataDirectoryExpanded, path) && File.Exists(path))
+                {
+                    // Served as it is stored: package zips are binary.
+                    var buffer = File.ReadAllBytes(path);
+                    context.Response.ContentEncoding = Encoding.UTF8;
+                    context.Response.ContentLength64 = buffer.Length;
+                    context.Response.OutputStream.Write(buffer, 0, buffer.Length);
+                    context.Response.OutputStream.Close();
+                }
+                else
+                {
+                    context.Response.StatusCode = 404;
+                    context.Response.ContentLength64 = 0;
+                    context.Response.OutputStream.Close();
+                }
             }
-            else
+            catch (Exception ex)
             {
-                context.Response.StatusCode = 404;
-                context.Response.ContentLength64 = 0;
-                context.Response.OutputStream.Close();
+                // A file that can't be read or a client that went away ends this request only.
+                Log.WriteWarning(0, "Hiba a helyi frissítési kérés kiszolgálása közben: " + ex.ToString());
+                context.Response.Abort();
             }
         }
 

@@ -233,20 +233,30 @@ namespace GalbeMex.Toolbox.Service
 				insideRoot = false;
 			}
 
-			if (insideRoot && System.IO.File.Exists(path))
+			try
 			{
-				var buf = Encoding.UTF8.GetBytes(System.IO.File.ReadAllText(path));
+				if (insideRoot && System.IO.File.Exists(path))
+				{
+					// Served as it is stored: package zips are binary.
+					var buf = System.IO.File.ReadAllBytes(path);
 
-				context.Response.ContentEncoding = Encoding.UTF8;
-				context.Response.ContentLength64 = buf.Length;
-				context.Response.OutputStream.Write(buf, 0, buf.Length);
-				context.Response.OutputStream.Close();
+					context.Response.ContentEncoding = Encoding.UTF8;
+					context.Response.ContentLength64 = buf.Length;
+					context.Response.OutputStream.Write(buf, 0, buf.Length);
+					context.Response.OutputStream.Close();
+				}
+				else
+				{
+					context.Response.StatusCode = 404;
+					context.Response.ContentLength64 = 0;
+					context.Response.OutputStream.Close();
+				}
 			}
-			else
+			catch (Exception e)
 			{
-				context.Response.StatusCode = 404;
-				context.Response.ContentLength64 = 0;
-				context.Response.OutputStream.Close();
+				// A file that can't be read or a client that went away ends this request only.
+				Log.WriteWarning(0, "Hiba a helyi frissítési kérés kiszolgálása közben: " + e);
+				context.Response.Abort();
 			}
 		}
 

@@ -57,6 +57,16 @@ namespace GalbeMex.Toolbox.Service
 			BeforeUninstall += new InstallEventHandler(ServiceInstaller_BeforeUninstall);
 		}
 
+		/// <summary>
+		/// The service exists when it is uninstalled, so the constructor added no installer for it.
+		/// </summary>
+		public override void Uninstall(System.Collections.IDictionary savedState)
+		{
+			if (serviceInstaller1 == null)
+				Installers.Add(new System.ServiceProcess.ServiceInstaller { ServiceName = "Toolbox.Service" });
+			base.Uninstall(savedState);
+		}
+
 	    private void ServiceInstaller_AfterInstall(object sender, InstallEventArgs e)
 		{
 			try

@@ -538,9 +538,9 @@ namespace GalbeMex.Toolbox.Service.Installer
 		        {
 			        dbProvider.Add(key, versionInfos[key]);
 		        }
+                // Ha lekérdeztük, akkor felejtünk
+                versionInfos.Clear();
 	        }
-            // Ha lekérdeztük, akkor felejtünk
-            versionInfos.Clear();
 
 	        return dbProvider;
         }

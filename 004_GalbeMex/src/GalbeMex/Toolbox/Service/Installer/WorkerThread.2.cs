@@ -33,6 +33,7 @@ namespace GalbeMex.Toolbox.Service.Installer
         private Report.Row reportRow;
         private bool stopSignal;
         private bool downloadCompleted;
+        private Exception downloadError;
         private string packageFileName;
         private string packageDirectory;
         private string packageFilesDirectory;
@@ -69,6 +70,7 @@ namespace GalbeMex.Toolbox.Service.Installer
             var path = Settings.Default.UpdaterServerURL + this.PackageName;
 
             downloadCompleted = false;
+            downloadError = null;
 
             WebClient webClient = new WebClient();
             webClient.Credentials = new NetworkCredential(Extensions.Decript(Settings.Default.ToolboxServerUser), Extensions.Decript(Settings.Default.ToolboxServerPassword));
@@ -80,6 +82,11 @@ namespace GalbeMex.Toolbox.Service.Installer
                 while (downloadCompleted == false)
                 {
                     System.Threading.Thread.Sleep(100);
+                }
+                // A failed download (no server, 404, bad credentials) ends here, not in the unpacking.
+                if (downloadError != null)
+                {
+                    throw downloadError;
                 }
             }
             catch (Exception e)
@@ -369,7 +376,8 @@ namespace GalbeMex.Toolbox.Service.Installer
                     serializer.Serialize(sw, this.Report);
                     lock (packagesFileLock)
                     {
-                        Log.GetWebServiceClient().WriteReport2(Utils.GetComputerGuidString(), sw.ToString(), File.ReadAllText(packagesFileName));
+                        // Before the first install ends there is no packages.xml yet; the report still goes.
+                        Log.GetWebServiceClient().WriteReport2(Utils.GetComputerGuidString(), sw.ToString(), File.Exists(packagesFileName) ? File.ReadAllText(packagesFileName) : "");
                     }
                 }
             }
@@ -519,6 +527,7 @@ namespace GalbeMex.Toolbox.Service.Installer
 
         private void webClient_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            downloadError = e.Error;
             downloadCompleted = true;
         }
 
@@ -548,9 +557,13 @@ namespace GalbeMex.Toolbox.Service.Installer
                         break;
                     }
             }
-            this.reportRow.Ended = DateTime.Now;
-            this.reportRow.Status = Report.Row.StatusEnum.Finished;
-            this.reportRow.Percent = 100f;
+            // A row that failed keeps its status, percent and end time.
+            if (this.reportRow.Status != Report.Row.StatusEnum.Failed)
+            {
+                this.reportRow.Ended = DateTime.Now;
+                this.reportRow.Status = Report.Row.StatusEnum.Finished;
+                this.reportRow.Percent = 100f;
+            }
             if (this.Report.Status == Report.StatusEnum.InProgress)
             {
                 this.Report.Status = Report.StatusEnum.Finished;

@@ -33,6 +33,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 		public readonly Report report;
 		private Report.Row reportRow;
 		private bool downloadCompleted;
+		private Exception downloadError;
 		private string packageFileName;
 		private string packageDirectory;
 		private string packageFilesDirectory;
@@ -66,6 +67,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			string url = Properties.Settings.Default.UpdaterServerURL + PackageName;
 
 			downloadCompleted = false;
+			downloadError = null;
 			WebClient webClient = new WebClient();
 			webClient.Credentials = new NetworkCredential(Properties.Settings.Default.ToolboxServerUser.Decript(), Properties.Settings.Default.ToolboxServerPassword.Decript());
 			webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(webClient_DownloadProgressChanged);
@@ -76,6 +78,9 @@ namespace GalbeMex.Toolbox.Service.Installer {
 
 				while (!downloadCompleted)
 					System.Threading.Thread.Sleep(100);
+				// A failed download (no server, 404, bad credentials) ends here, not in the unpacking.
+				if (downloadError != null)
+					throw downloadError;
 			} catch (Exception ex) {
 				reportRow.AddMessage("Hiba: " + ex.ToString());
 				reportRow.Ended = DateTime.Now;
@@ -270,6 +275,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 		}
 
 		private void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e) {
+			downloadError = e.Error;
 			downloadCompleted = true;
 		}
 
@@ -300,7 +306,8 @@ namespace GalbeMex.Toolbox.Service.Installer {
 				XmlSerializer serializer = new XmlSerializer(report.GetType());
 				serializer.Serialize(sw, report);
 				lock (packagesFileLock) {
-					Log.GetWebServiceClient().WriteReport2(Utils.GetComputerGuidString(), sw.ToString(), File.ReadAllText(packagesFileName));
+					// Before the first install ends there is no packages.xml yet; the report still goes.
+					Log.GetWebServiceClient().WriteReport2(Utils.GetComputerGuidString(), sw.ToString(), File.Exists(packagesFileName) ? File.ReadAllText(packagesFileName) : "");
 				}
 			} catch (Exception ex) {
 				Log.WriteWarning(0, "Hiba a report elküldése közben: " + ex.ToString());
@@ -505,9 +512,12 @@ namespace GalbeMex.Toolbox.Service.Installer {
 					break;
 			}
 
-			reportRow.Ended = DateTime.Now;
-			reportRow.Status = Report.Row.StatusEnum.Finished;
-			reportRow.Percent = 100;
+			// A row that ended in Error keeps its status, percent and end time.
+			if (reportRow.Status != Report.Row.StatusEnum.Error) {
+				reportRow.Ended = DateTime.Now;
+				reportRow.Status = Report.Row.StatusEnum.Finished;
+				reportRow.Percent = 100;
+			}
 			if (report.Status == Report.StatusEnum.InProgress)
 				report.Status = Report.StatusEnum.Finished;
 			PublishReportChange(true);

@@ -257,6 +257,8 @@ namespace GalbeMex.Toolbox.Desktop
                         Thread.Sleep(3000);
                         closeMutex.ReleaseMutex();
                         closeMutex.Dispose();
+                        // As Exit does: the timer's check skips a mutex that is gone.
+                        closeMutex = null;
                         return;
                     }
                     else if(argv[1] == "--install")

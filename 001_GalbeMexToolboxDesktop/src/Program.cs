@@ -332,6 +332,8 @@ namespace GalbeMex.Toolbox.Desktop
                     System.Threading.Thread.Sleep(3000);
                     closeMutex.ReleaseMutex();
                     closeMutex.Dispose();
+                    // As Exit does: the timer's check skips a mutex that is gone.
+                    closeMutex = null;
                     return;
                 }
 

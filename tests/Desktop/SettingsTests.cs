@@ -43,6 +43,9 @@ namespace GalbeMex.Tests.Desktop
                 Assert.Equal("12345676241", fixture.Settings.GetSetting("CustomerId"));
                 Assert.Equal(60, fixture.Settings.GetSetting_UpdateInterval());
                 Assert.True(Ui.Do(() => settings.IsDisposed || !settings.Visible));
+
+                // The list's query ends after the window is gone.
+                typeof(GalbeMex.Toolbox.Desktop.Forms.Settings).GetMethod("UpdateSoftwaresThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(settings, null);
             }
             finally
             {

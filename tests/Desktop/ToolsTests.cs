@@ -94,6 +94,28 @@ namespace GalbeMex.Tests.Desktop
             });
             string zip = Path.Combine(LogServiceStandIn.UpdatesFolder, name + ".zip");
             Assert.True(Ui.WaitFor(() => { WizardTests.CloseMessageBoxes(); return File.Exists(zip) && !panel.DataQueryInProgress; }));
+            // The package comes back after the publish: its install script shows each command once.
+            DateTime published = Ui.Do(() => Ui.Get<DateTime>(panel, "lastDataQuery"));
+            Assert.True(Ui.WaitFor(() => WizardTests.CloseMessageBoxes() && !panel.DataQueryInProgress && Ui.Get<DateTime>(panel, "lastDataQuery") != published));
+            var installScript = Ui.Get<Script>(panel, "installScript");
+            Assert.Equal(Ui.Do(() => Ui.Get<GalbeMex.Toolbox.Installer.Script>(installScript, "script").Commands.Count), Ui.Do(() => Ui.Get<TableLayoutPanel>(installScript, "commandsPanel").Controls.Count));
+            // A file deleted (as the delete button does once answered Yes), then the deletion given up
+            // with a refresh, its question answered Yes.
+            var clicks = System.Threading.Tasks.Task.Run(() => Ui.Do(() =>
+            {
+                var file = Ui.Get<EditorPackage>(panel, "package").Files[0];
+                Ui.Get<EditorPackage>(panel, "package").Files.Remove(file);
+                Ui.Get<System.Collections.Generic.List<EditorPackage.File>>(panel, "filesToDelete").Add(file);
+                typeof(Package).GetField("changed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(panel, true);
+                typeof(Package).GetMethod("updateButton_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
+            }));
+            Assert.True(Ui.WaitFor(() =>
+            {
+                Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                return clicks.IsCompleted;
+            }));
+            clicks.Wait();
+            Assert.Empty(Ui.Get<System.Collections.Generic.List<EditorPackage.File>>(panel, "filesToDelete"));
             Ui.Do(() => { panel.Dispose(); packages.Dispose(); dialog.Dispose(); });
             var entry = StorePackage.ClientXmlToStorePackageXmlFromString(File.ReadAllText(Path.Combine(LogServiceStandIn.UpdatesFolder, "public.xml"))).Single(p => p.SoftwareId == 2);
             Assert.Equal(name + ".zip", entry.Name);
@@ -159,6 +181,22 @@ namespace GalbeMex.Tests.Desktop
             Assert.Contains("Példa Kft.", row);
             Assert.Contains("Hello", row);
             Assert.Contains("2026-12-01 10:00", row);
+
+            // A panel narrowed to the computer from its start lists its one row, without the customer
+            // column even with the customer cleared; widened, the row gets its computer cell; narrowed
+            // again, the other rows go.
+            int rows = Ui.Do(() => list.Items.Count);
+            var one = ((System.Collections.Generic.Dictionary<int, Computer>)database.GetField("computers").GetValue(null)).Values.Single(c => c.Guid == new Guid(computer));
+            var narrow = Ui.Do(() => { var p = new InstalledPackages(); p.Computer = one; p.Customer = null; p.CreateControl(); return p; });
+            var narrowList = Ui.Get<ListView>(narrow, "packagesListView");
+            Assert.True(Ui.WaitFor(() => !narrow.DataQueryInProgress && narrowList.Items.Count == 1));
+            Assert.False(Ui.Do(() => narrowList.Columns.Contains(Ui.Get<ColumnHeader>(narrow, "customerColumnHeader"))));
+            Ui.Do(() => { narrow.Computer = null; narrow.StartDataQuery(); });
+            Assert.True(Ui.WaitFor(() => !narrow.DataQueryInProgress && narrowList.Items.Count == rows));
+            Assert.Equal("gep-" + computer.Substring(0, 4), Ui.Do(() => narrowList.Items[0].SubItems[Ui.Get<ColumnHeader>(narrow, "computerColumnHeader").Index].Text));
+            Ui.Do(() => { narrow.Computer = one; narrow.StartDataQuery(); });
+            Assert.True(Ui.WaitFor(() => !narrow.DataQueryInProgress && narrowList.Items.Count == 1));
+            Ui.Do(() => narrow.Dispose());
             Ui.Do(() => panel.Dispose());
         }
     }

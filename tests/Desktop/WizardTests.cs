@@ -90,6 +90,27 @@ namespace GalbeMex.Tests.Desktop
         }
 
         [Fact]
+        public void TheProgressPageFinishesWhenEveryStartedJobHasReported()
+        {
+            var wizard = Ui.Do(() => { var w = new AddRemovePrograms(AddRemovePrograms.Modes.Install); w.Show(); return w; });
+            var page2 = (GalbeMex.Toolbox.Desktop.Controls.WizardPages.AddRemovePrograms2)wizard.Pages[1];
+            try
+            {
+                wizard.ReportIDs.AddRange(new[] { Guid.NewGuid(), Guid.NewGuid() });
+                // Off the UI thread: a finished run shows a message box.
+                System.Threading.Tasks.Task.Run(() => Ui.Do(() => page2.UpdateReport(new Report { Status = Report.StatusEnum.Finished }))).Wait(5000);
+                Assert.False(Ui.Get<bool>(page2, "finished"));
+                System.Threading.Tasks.Task.Run(() => Ui.Do(() => page2.UpdateReport(new Report { Status = Report.StatusEnum.Finished }))).Wait(5000);
+                Assert.True(Ui.Get<bool>(page2, "finished"));
+            }
+            finally
+            {
+                Ui.WaitFor(() => CloseMessageBoxes());
+                Ui.Do(() => wizard.Dispose());
+            }
+        }
+
+        [Fact]
         public void TheUpdatePageComesUpWithTheNewerVersionTickedAndNextEnabled()
         {
             var hello = fixture.Installer.GetInstallablePackages().Single(p => p.SoftwareName == "Hello");
@@ -123,6 +144,10 @@ namespace GalbeMex.Tests.Desktop
                 Assert.True((bool)program.GetField("developerMode").GetValue(null));
                 Ui.Do(() => wizard.Dispose());
             }
+            // --close with no other instance running: the start goes on, and its timer's check of
+            // the close signal runs.
+            Ui.Do(() => Ui.Call(program, "ProcessCommandLine", (object)new[] { "--close" }));
+            Ui.Do(() => Ui.Call(program, "CheckCloseMutex"));
             program.GetField("developerMode").SetValue(null, false);
             // The closed wizards' progress pages stay subscribed until their jobs end; none was started.
             typeof(RemotingClient).GetField("ReportChangeEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);

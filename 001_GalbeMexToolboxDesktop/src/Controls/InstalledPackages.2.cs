@@ -19,8 +19,9 @@ namespace GalbeMex.Toolbox.Desktop.Controls {
 			get { return this.customer; }
 			set {
 				customer = value;
-				if (customer == null) {
-					// The customer column is shown only when no customer filter is set.
+				if (customer == null && computer == null) {
+					// The customer column is shown only when neither a customer nor a computer
+					// filter is set.
 					if (!packagesListView.Columns.Contains(customerColumnHeader)) packagesListView.Columns.Add(customerColumnHeader);
 				} else {
 					if (packagesListView.Columns.Contains(customerColumnHeader)) packagesListView.Columns.Remove(customerColumnHeader);
@@ -72,6 +73,8 @@ namespace GalbeMex.Toolbox.Desktop.Controls {
 		}
 
 		protected override void OnDataArrived() {
+			// Rows that the new result no longer holds are removed at the end.
+			HashSet<string> itemNames = new HashSet<string>();
 			foreach (int customerId in customerComputerPackages.Keys) {
 				Customer customer = Database.GetCustomer(customerId);
 				Dictionary<int, List<ClientPackage>> customerPackages = customerComputerPackages[customerId];
@@ -82,15 +85,17 @@ namespace GalbeMex.Toolbox.Desktop.Controls {
 						// Key example: customer 12, computer 3, software 45 give "12.3.45"; a
 						// matching item is updated in place instead of added again.
 						string itemName = customerId.ToString() + '.' + computerId + '.' + package.SoftwareId;
+						itemNames.Add(itemName);
 
 						ListViewItem listViewItem;
 						if (packagesListView.Items.ContainsKey(itemName)) listViewItem = packagesListView.Items[itemName];
 						else {
 							listViewItem = new ListViewItem();
 							listViewItem.Name = itemName;
-							while (listViewItem.SubItems.Count < packagesListView.Columns.Count) listViewItem.SubItems.Add("");
 							packagesListView.Items.Add(listViewItem);
 						}
+						// Also pads a reused row after a column came back.
+						while (listViewItem.SubItems.Count < packagesListView.Columns.Count) listViewItem.SubItems.Add("");
 
 						// Index is -1 once the column is removed, so those cells are skipped.
 						if (customerColumnHeader.Index != -1) listViewItem.SubItems[customerColumnHeader.Index].Text = customer.Name;
@@ -108,6 +113,9 @@ namespace GalbeMex.Toolbox.Desktop.Controls {
 						else listViewItem.ForeColor = packagesListView.ForeColor;
 					}
 				}
+			}
+			foreach (ListViewItem listViewItem in new System.Collections.ArrayList(packagesListView.Items)) {
+				if (!itemNames.Contains(listViewItem.Name)) packagesListView.Items.Remove(listViewItem);
 			}
 		}
 

@@ -196,15 +196,15 @@ namespace GalbeMex.Toolbox.Desktop.Controls
     #endregion
 
     /// <summary>
-    /// Setting a customer removes the customer column and clearing it re-adds the column; the list
-    /// itself is not reloaded here.
+    /// Setting a customer removes the customer column and clearing it re-adds the column, unless a
+    /// computer is set; the list itself is not reloaded here.
     /// </summary>
     public Database.Customer Customer
     {
       get { return customer; }
       set {
         customer = value;
-        if (customer == null) {
+        if (customer == null && computer == null) {
           if (!packagesListView.Columns.Contains(customerColumnHeader)) {
             packagesListView.Columns.Add(customerColumnHeader);
           }
@@ -291,7 +291,8 @@ namespace GalbeMex.Toolbox.Desktop.Controls
     OnDataArrived()
     {
       // Rows are matched by a string key, so a second load updates existing rows in place instead
-      // of duplicating them.
+      // of duplicating them; rows that the new result no longer holds are removed at the end.
+      HashSet<string> packageIds = new HashSet<string>();
       foreach (int customerId in customerComputerPackages.Keys) {
         Database.Customer customer = Database.GetCustomer(customerId);
         Dictionary<int, List<Database.ClientPackage>> computerPackages = customerComputerPackages[customerId];
@@ -301,18 +302,19 @@ namespace GalbeMex.Toolbox.Desktop.Controls
           foreach (Database.ClientPackage package in packages) {
             // For example, customer 3, computer 12 and software 7 give the key "3.12.7".
             string packageId = customerId.ToString() + '.' + computerId + '.' + package.SoftwareId;
+            packageIds.Add(packageId);
             ListViewItem item;
             if (packagesListView.Items.ContainsKey(packageId)) {
               item = packagesListView.Items[packageId];
             } else {
               item = new ListViewItem();
               item.Name = packageId;
-              // Pads the row with empty cells up to the current column count, so the index-based
-              // assignments below stay in range.
-              while (item.SubItems.Count < packagesListView.Columns.Count) {
-                item.SubItems.Add("");
-              }
               packagesListView.Items.Add(item);
+            }
+            // Pads the row with empty cells up to the current column count, also after a column
+            // came back, so the index-based assignments below stay in range.
+            while (item.SubItems.Count < packagesListView.Columns.Count) {
+              item.SubItems.Add("");
             }
             // Index is -1 while the column is removed from the list, so that cell is skipped.
             if (customerColumnHeader.Index != -1) {
@@ -340,6 +342,9 @@ namespace GalbeMex.Toolbox.Desktop.Controls
             }
           }
         }
+      }
+      foreach (ListViewItem item in packagesListView.Items.Cast<ListViewItem>().Where(i => !packageIds.Contains(i.Name)).ToList()) {
+        packagesListView.Items.Remove(item);
       }
     }
 

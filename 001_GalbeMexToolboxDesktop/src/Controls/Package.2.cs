@@ -852,7 +852,8 @@ public class Package : GalbeMex.Controls.Panel
       argClient.CreatePackageDirectory(package.Name + "\\files\\" + Path.GetDirectoryName(file.PackageFileName));
       using(WebClient wc = new WebClient())
       {
-        wc.Credentials = new NetworkCredential("administrator", "<FTP_PASSWORD>");
+        // The upload account is a setting.
+        wc.Credentials = new NetworkCredential(Environment.GetEnvironmentVariable("PackageUploadUser") ?? "administrator", Environment.GetEnvironmentVariable("PackageUploadPassword") ?? "<FTP_PASSWORD>");
         wc.UploadFile(@"ftp://ftp.example/wwwroot/galbemex/toolbox/packages/" + package.Name + @"/files/" + file.PackageFileName, file.ComputerFileName);
       }
     }
@@ -943,6 +944,8 @@ public class Package : GalbeMex.Controls.Panel
   {
     if(changed && MessageBox.Show(this, "Változtatott a csomagon, ha frissít, a változtatásokat elveszíti. Továbbra is szeretne frissíteni?", "Kérdés", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.No) return;
     changed = false;
+    // Deletions made before the refresh are discarded with the other changes.
+    filesToDelete.Clear();
     dataQueryType = DataQueryType.PackageQuery; StartDataQuery();
   }
 

@@ -234,7 +234,8 @@ namespace GalbeMex.Toolbox.Desktop.Controls
 
                 using (System.Net.WebClient client = new System.Net.WebClient())
                 {
-                    client.Credentials = new System.Net.NetworkCredential(@"administrator", "<ftp-password>");
+                    // The upload account is a setting, as the upload URL is.
+                    client.Credentials = new System.Net.NetworkCredential(Environment.GetEnvironmentVariable("PackageUploadUser") ?? @"administrator", Environment.GetEnvironmentVariable("PackageUploadPassword") ?? "<ftp-password>");
                     client.UploadFile((Environment.GetEnvironmentVariable("PackageUploadURL") ?? @"ftp://ftp.example/wwwroot/galbemex/toolbox/packages/") + package.Name + "/files/" + file.PackageFileName, file.ComputerFileName);
                 }
             }
@@ -363,6 +364,8 @@ namespace GalbeMex.Toolbox.Desktop.Controls
             }
 
             changed = false;
+            // Deletions made before the refresh are discarded with the other changes.
+            filesToDelete.Clear();
 
             dataQueryType = DataQueryType.PackageQuery;
             StartDataQuery();

@@ -48,6 +48,8 @@ namespace GalbeMex.Toolbox.Desktop.Controls
                     scriptWebBrowser.DocumentText = "Hiba az xml feldolgozása közben: " + ex.ToString();
                     
                 }
+                // The rows of the script shown before go first.
+                commandsPanel.Controls.Clear();
                 if (this.script != null)
                 {
                     for (int i = 0; i < this.script.Commands.Count(); i++)

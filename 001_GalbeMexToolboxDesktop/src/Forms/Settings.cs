@@ -69,10 +69,15 @@ namespace GalbeMex.Toolbox.Desktop.Forms
         private void UpdateSoftwaresThread()
         {
             // Runs on a worker thread, so it must not touch controls; the result is handed back to
-            // the UI thread through Invoke, which also means closing the form before this returns
-            // would make Invoke fail.
+            // the UI thread through Invoke. A form closed before this returns takes no result.
             packages = Program.InstallerRemotingClient.GetUninstallablePackages();
-            Invoke(new Action(UpdateSoftwaresFinished));
+            try
+            {
+                Invoke(new Action(UpdateSoftwaresFinished));
+            }
+            catch (InvalidOperationException)
+            {
+            }
         }
 
         private void UpdateSoftwaresFinished()

@@ -40,7 +40,10 @@ namespace GalbeMex.Toolbox.Desktop.Forms
 
     private void Create()
     {
+      // The constructor's header outlasts the designer's generic one.
+      string header = HeaderText1;
       InitializeComponent();
+      HeaderText1 = header;
 
       groupComboBox.DisplayMember = nameof(SoftwareGroup.Name);
       groupComboBox.ValueMember = nameof(SoftwareGroup.Id);

@@ -49,7 +49,10 @@ namespace GalbeMex.Toolbox.Desktop.Forms
     /// </summary>
     private void Create()
     {
+      // The constructor's header outlasts the designer's generic one.
+      string header = this.HeaderText1;
       this.InitializeComponent();
+      this.HeaderText1 = header;
 
       this.groupComboBox.DisplayMember = "Name";
       this.groupComboBox.ValueMember = "Id";

@@ -87,7 +87,7 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages {
 			
 			Dictionary<string, ListViewGroup> groups = new Dictionary<string, ListViewGroup>();
 
-			foreach (StorePackage package in packages.OrderBy((p) => { return p.GroupName; }).OrderBy((p2) => { return p2.SoftwareName; })) {
+			foreach (StorePackage package in packages.OrderBy((p) => { return p.GroupName; }).ThenBy((p2) => { return p2.SoftwareName; })) {
 				// No match leaves p1 null and ver2 a default Version.
 				StorePackage p1 = packages2.FirstOrDefault((p) => { return p.SoftwareId == package.SoftwareId; });
 				GalbeMex.Version ver1 = package.Version;

@@ -157,8 +157,10 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
 
     public override void OnShow()
     {
-      // Only the viewer is cleared; the reports dictionary keeps what it already holds.
+      // The viewer and the reports of an earlier run are cleared; this run's reports arrive after
+      // the page is shown.
       this.reportViewer1.Clear();
+      this.reports.Clear();
     }
 
     public void UpdateReport(Report argReport)
@@ -183,12 +185,11 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
       this.reportViewer1.UpdateReport(argReport);
 
       bool haveError = false;
-      // Finished starts true only if the form has at least one report id. Any stored report that
-      // is None or InProgress sets it to false, and any Error report sets haveError. For
-      // example, reports with the statuses Error, X and Y, where X and Y are neither None
-      // nor InProgress, give finished true and haveError true. Only the stored reports are
-      // checked, not each id in ReportIDs.
-      this.finished = this.form.ReportIDs.Count > 0;
+      // Finished starts true only if the form has at least one report id and a report has come for
+      // each of them. Any stored report that is None or InProgress sets it to false, and any Error
+      // report sets haveError. For example, reports with the statuses Error, X and Y, where X and
+      // Y are neither None nor InProgress, give finished true and haveError true.
+      this.finished = this.form.ReportIDs.Count > 0 && this.reports.Count >= this.form.ReportIDs.Count;
       foreach (Report r in this.reports.Values)
         switch (r.Status)
         {

@@ -61,8 +61,10 @@ namespace GalbeMex.Toolbox.Desktop.Forms
                 return;
 
             thread = new Thread(new ThreadStart(UpdateSoftwaresThread));
-            thread.Start();
+            // The overlay is built before the query starts: its result, which takes the overlay
+            // away, can otherwise arrive while the overlay is being built.
             ShowWait = true;
+            thread.Start();
             UpdateButtons();
         }
 

@@ -100,8 +100,8 @@ namespace GalbeMex.Tests.Library
             var config = Ui.Do(() => new GalbeMex.Forms.Config(settings));
             var grid = Ui.Get<DataGridView>(config, "settingsDGV");
             Ui.Do(() => grid[1, 0].Value = "42");
-            // Off the UI thread: a value that can't be written shows a message box.
-            Assert.True(System.Threading.Tasks.Task.Run(() => Call(config, "settingsDGV_CellEndEdit", grid, new DataGridViewCellEventArgs(1, 0))).Wait(10000));
+            // Waited for from here: a value that can't be written shows a message box.
+            Assert.True(System.Threading.Tasks.Task.Run(() => Ui.Do(() => Call(config, "settingsDGV_CellEndEdit", grid, new DataGridViewCellEventArgs(1, 0)))).Wait(10000));
             Assert.Equal(42, settings.Count);
             Ui.Do(() => config.Dispose());
         }
@@ -128,9 +128,9 @@ namespace GalbeMex.Tests.Library
         [Fact]
         public void TheDocumentViewKeepsTypedZoomTheFirstPagesOrientationAndThePrintRange()
         {
+            var view = Ui.Do(() => new ESCDocumentView());
             Ui.Do(() =>
             {
-                var view = new ESCDocumentView();
                 var strips = new ToolStripPanel();
                 view.ToolStripPanel = strips;
                 view.ToolStripPanel = null;
@@ -143,8 +143,11 @@ namespace GalbeMex.Tests.Library
 
                 // ESC & L: landscape; the parse ends with errors, as c:\a.pdf can't be written here.
                 view.Source = new MemoryStream(Encoding.ASCII.GetBytes("\u001b&LA\fB\fC"));
-                var document = Ui.Get<GalbeMex.Printing.ESCDocument>(view, "escDocument");
-                for (int i = 0; i < 100 && document.ParseStatus.code != GalbeMex.Printing.ESCDocument.StatusCode.FinishedWithErrors; i++) System.Threading.Thread.Sleep(50);
+            });
+            var document = Ui.Get<GalbeMex.Printing.ESCDocument>(view, "escDocument");
+            for (int i = 0; i < 100 && document.ParseStatus.code != GalbeMex.Printing.ESCDocument.StatusCode.FinishedWithErrors; i++) System.Threading.Thread.Sleep(50);
+            Ui.Do(() =>
+            {
                 Call(view, "updateTimer_Tick", null, EventArgs.Empty);
                 var print = Ui.Get<PrintDocument>(view, "printDocument");
                 Assert.True(Ui.Get<bool>(view, "prevLandscape"));

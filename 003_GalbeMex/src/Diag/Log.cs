@@ -21,30 +21,7 @@ namespace GalbeMex.Diag {
 
 		public delegate void WriteEventHandler(Row argRow);
 
-		private static WriteEventHandler h;
-
-		public static event WriteEventHandler WriteEvent {
-			add {
-				// Lock-free add: retries until no other thread replaced the handler list between
-				// the read and the swap, so concurrent subscribers are never lost.
-				for (;;) {
-					WriteEventHandler a = h, b;
-					b = (WriteEventHandler) Delegate.Combine(a, value);
-					if (Interlocked.CompareExchange(ref h, b, a) == a)
-						break;
-				}
-			}
-			remove {
-				// Same compare-and-swap retry as add, so a concurrent add or remove cannot
-				// overwrite this removal.
-				for (;;) {
-					WriteEventHandler a = h, b;
-					b = (WriteEventHandler) Delegate.Remove(a, value);
-					if (Interlocked.CompareExchange(ref h, b, a) == a)
-						break;
-				}
-			}
-		}
+		public static event WriteEventHandler WriteEvent;
 
 		private static Row CreateRow(string argSource, Type argType, int argLevel, string argCode, string argMessage) {
 			return new Row(fqdn, currentProcess.ProcessName, argSource, argType, argLevel, argCode, argMessage);
@@ -71,7 +48,7 @@ namespace GalbeMex.Diag {
 		private static void WriteInfo(int argSkip, string argCode, string argMessage, bool argShowMessageBox) {
 			// Handlers run synchronously on the logging thread; with no subscriber the row is not
 			// built at all.
-			if(h != null) h(CreateRow(GetSource(argSkip), Type.Info, 0, argCode, argMessage));
+			if(WriteEvent != null) WriteEvent(CreateRow(GetSource(argSkip), Type.Info, 0, argCode, argMessage));
 			// A message box failure (for example with no interactive desktop) is swallowed so
 			// logging never throws to the caller.
 			try {
@@ -89,7 +66,7 @@ namespace GalbeMex.Diag {
 		}
 
 		public static void WriteWarning(int argLevel, string argMessage, bool argShowMessageBox) {
-			if(h != null) h(CreateRow(GetSource(1), Type.Warning, argLevel, "    ", argMessage));
+			if(WriteEvent != null) WriteEvent(CreateRow(GetSource(1), Type.Warning, argLevel, "    ", argMessage));
 			try {
 				if(argShowMessageBox) MessageBox.Show(argMessage, "Figyelem!", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			} catch {
@@ -97,7 +74,7 @@ namespace GalbeMex.Diag {
 		}
 
 		public static void WriteError(string argMessage, bool argShowMessageBox) {
-			if(h != null) h(CreateRow(GetSource(1), Type.Error, 0, "    ", argMessage));
+			if(WriteEvent != null) WriteEvent(CreateRow(GetSource(1), Type.Error, 0, "    ", argMessage));
 			try {
 				if(argShowMessageBox) MessageBox.Show(argMessage, "Hiba!", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			} catch {
@@ -109,11 +86,11 @@ namespace GalbeMex.Diag {
 		}
 
 		public static void WriteWarning(int argLevel, string argMessage) {
-			if(h != null) h(CreateRow(GetSource(1), Type.Warning, argLevel, "    ", argMessage));
+			if(WriteEvent != null) WriteEvent(CreateRow(GetSource(1), Type.Warning, argLevel, "    ", argMessage));
 		}
 
 		public static void WriteError(string argMessage) {
-			if(h != null) h(CreateRow(GetSource(1), Type.Error, 0, "    ", argMessage));
+			if(WriteEvent != null) WriteEvent(CreateRow(GetSource(1), Type.Error, 0, "    ", argMessage));
 		}
 
 		public static void WriteAssemblyInfo() {

@@ -1,8 +1,8 @@
 /*
  * A four-part version number (Major.Minor.Revision.Build) that XmlSerializer can write as element
  * text. The serializer ignores the separate parts; instead Value round-trips through ToString and
- * the private Parse2, which reads up to four dot-separated decimal numbers. Parse, TryParse and
- * the string constructor all go through Parse2, and the < and > operators compare the parts in
+ * the private ParseParts, which reads up to four dot-separated decimal numbers. Parse, TryParse and
+ * the string constructor all go through ParseParts, and the < and > operators compare the parts in
  * order from Major to Build.
  */
 using System;
@@ -40,12 +40,12 @@ namespace GalbeMex
       {
         // Deserialization calls this setter after the parameterless constructor, so the -1
         // defaults are overwritten here.
-        Parse2(value);
+        ParseParts(value);
       }
     }
 
     #region Private methodjai
-    private void Parse2(string argVersion)
+    private void ParseParts(string argVersion)
     {
       // All parts are cleared first because Value can be set on an instance that already holds a
       // version.
@@ -59,7 +59,7 @@ namespace GalbeMex
 
       // lInRange becomes false on a dot, which ends this part; lStrPos is already past the dot
       // when the next loop starts.
-      while (lStrPos < argVersion.Length && lInRange != false)
+      while (lStrPos < argVersion.Length && lInRange)
       {
         char lChar = argVersion[lStrPos++];
 
@@ -111,7 +111,7 @@ namespace GalbeMex
 
       // The same digit scan for Minor, continuing from where the Major loop stopped.
       lInRange = true;
-      while (lStrPos < argVersion.Length && lInRange != false)
+      while (lStrPos < argVersion.Length && lInRange)
       {
         char lChar = argVersion[lStrPos++];
 
@@ -160,7 +160,7 @@ namespace GalbeMex
       }
       
       lInRange = true;
-      while (lStrPos < argVersion.Length && lInRange != false)
+      while (lStrPos < argVersion.Length && lInRange)
       {
         char lChar = argVersion[lStrPos++];
 
@@ -211,7 +211,7 @@ namespace GalbeMex
       lInRange = true;
       // The Build loop also stops at a dot, and whatever follows is never read: "1.2.3.4.5" gives
       // 1.2.3.4.
-      while (lStrPos < argVersion.Length && lInRange != false)
+      while (lStrPos < argVersion.Length && lInRange)
       {
         char lChar = argVersion[lStrPos++];
 
@@ -270,8 +270,8 @@ namespace GalbeMex
     public static Version Parse(string argVersion)
     {
       Version lNewVersion = new Version(0,0,0,0);
-      // A null argument makes Parse2 throw when it reads Length.
-      lNewVersion.Parse2(argVersion);
+      // A null argument makes ParseParts throw when it reads Length.
+      lNewVersion.ParseParts(argVersion);
       return lNewVersion;
     }
 
@@ -359,7 +359,7 @@ namespace GalbeMex
     #endregion
 
     /// <summary>
-    /// Always writes all four parts, which is the form Parse2 reads back through Value.
+    /// Always writes all four parts, which is the form ParseParts reads back through Value.
     /// </summary>
     public override string ToString()
     {

@@ -402,7 +402,6 @@ namespace GalbeMex.Controls
         /// </summary>
         private void updateTimer_Tick(object sender, EventArgs e)
         {
-            float perc = escDocument.ParseStatus.percent;
             switch (escDocument.ParseStatus.code)
             {
                 case ESCDocument.StatusCode.NotStarted:

@@ -209,14 +209,14 @@ namespace GalbeMex.Controls
 
 			if (parent1 != null)
 			{
-				(this.ParentForm as Forms.Wizard).Close();
+				parent1.Close();
 			}
 			else
 			{
 				var parent2 = this.ParentForm as Forms.Wizard2;
 				if(parent2 != null)
 				{
-					(this.ParentForm as Forms.Wizard2).Close();
+					parent2.Close();
 				}
 			}
 		}

@@ -31,8 +31,8 @@ namespace GalbeMex.Core
                                     l2.SubItems[column].Text);
             // The shorter row's subitem count bounds the loop, so both orders compare the same
             // columns.
-            int l1Count = Math.Min(l1.SubItems.Count, l2.SubItems.Count);
-            for (int counter = 0; result == 0 && counter < l1Count; counter++)
+            int sharedCount = Math.Min(l1.SubItems.Count, l2.SubItems.Count);
+            for (int counter = 0; result == 0 && counter < sharedCount; counter++)
             {
                 if( counter != column)
                     result = String.Compare(l1.SubItems[counter].Text,

@@ -542,12 +542,12 @@ namespace GalbeMex.Data
                 dt.Columns.Add(dc ?? new DataColumn(fd.fieldName));
             }
 
-            ((FileStream)br.BaseStream).Seek(oHeader.headerLen, SeekOrigin.Begin);
+            br.BaseStream.Seek(oHeader.headerLen, SeekOrigin.Begin);
             // Each record is read as one fixed block of recordLen bytes. Its first byte is the
             // deletion flag, and '*' marks a deleted row, which is not added.
             for (int i = 0; i <= oHeader.numRecords - 1; i++)
             {
-                b = br.ReadBytes((int)oHeader.recordLen);
+                b = br.ReadBytes(oHeader.recordLen);
                 BinaryReader r = new BinaryReader(new MemoryStream(b));
                 if (r.ReadByte() != Convert.ToByte('*'))
                 {
@@ -572,9 +572,9 @@ namespace GalbeMex.Data
                             case 'N':
                                 // A numeric field that is blank or does not parse is stored as 0,
                                 // not as DBNull. The file always uses a dot as decimal separator.
-                                string h = e.GetString(r.ReadBytes(fieldDescriptors[j].fieldLen));
+                                string numberText = e.GetString(r.ReadBytes(fieldDescriptors[j].fieldLen));
                                 Decimal n;
-                                if (Decimal.TryParse(h, NumberStyles.Number, CultureInfo.InvariantCulture, out n))
+                                if (Decimal.TryParse(numberText, NumberStyles.Number, CultureInfo.InvariantCulture, out n))
                                 {
                                     dr[indexes[j]] = n;
                                 }
@@ -648,7 +648,7 @@ namespace GalbeMex.Data
             return dt;
         }
 
-        // <summary>
+        /// <summary>
         /// Function to Convert Julian Date to DateTime
         /// </summary>
         /// <param name="lJDN">Long: Julian Date</param>

@@ -366,7 +366,7 @@ namespace GalbeMex.Forms
         {
             // The low word carries x and the high word y, both in screen coordinates, converted to
             // client coordinates below.
-            int x = (int)(lParam & 0xFFFF);
+            int x = lParam & 0xFFFF;
             int y = lParam >> 16;
 
             Point point = this.PointToClient(new Point(x, y));

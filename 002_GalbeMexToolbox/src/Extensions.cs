@@ -21,7 +21,7 @@ namespace GalbeMex.Toolbox
         /// <summary>
         /// Stored credentials are handed on as they are: no decoder is written here.
         /// </summary>
-        public static string Decript(this string argSource)
+        public static string Decrypt(this string argSource)
         {
             return argSource;
         }

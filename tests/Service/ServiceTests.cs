@@ -30,7 +30,7 @@ namespace GalbeMex.Tests.Service
                 Assert.Equal(60, fixture.Settings.GetSetting_UpdateInterval());
                 Assert.Equal("11111111-2-33", fixture.Settings.GetSetting("CustomerId"));
                 Assert.Equal("11111111-2-33", GalbeMex.Utils.GetCustomerId());
-                Assert.Equal(ServiceFixture.UpdateServerUrl, fixture.Settings.GetSetting_InstallerServerUrl());
+                Assert.Equal(ServiceFixture.UpdateServerUrl, fixture.Settings.GetSetting_UpdaterServerUrl());
             }
             finally
             {

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.ServiceModel;
-using System.ServiceModel.Channels;
 
 namespace GalbeMex.Toolbox.Installer
 {
@@ -43,11 +42,11 @@ namespace GalbeMex.Toolbox.Installer
             // Limits are raised to int.MaxValue (2147483647 bytes) so large package lists and
             // reports are not rejected by the 65536-byte default message size.
             binding.MaxBufferSize = int.MaxValue;
-            binding.MaxReceivedMessageSize = 2147483647L;
+            binding.MaxReceivedMessageSize = int.MaxValue;
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
 
             // The address must match the endpoint the local service listens on.
-            DuplexChannelFactory<IRemotingServerInterface> channelFactory = new DuplexChannelFactory<IRemotingServerInterface>(this, (Binding)binding, new EndpointAddress("net.tcp://localhost:1483/GalbeMex.Toolbox.Installer"));
+            DuplexChannelFactory<IRemotingServerInterface> channelFactory = new DuplexChannelFactory<IRemotingServerInterface>(this, binding, new EndpointAddress("net.tcp://localhost:1483/GalbeMex.Toolbox.Installer"));
             this.proxy = channelFactory.CreateChannel();
         }
 

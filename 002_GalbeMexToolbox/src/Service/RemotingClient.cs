@@ -1,7 +1,7 @@
 /*
  * Reads and writes the background service's settings through a WCF channel over local TCP
  * (port 1482). Every call loops until it succeeds, and after any exception Reset builds a new factory and
- * channel, so callers block until the pipe answers instead of seeing an error. The typed getters
+ * channel, so callers block until the service answers instead of seeing an error. The typed getters
  * fetch a raw setting through GetSetting and convert it; a value that does not convert throws to
  * the caller, as GetSetting has already retried everything else.
  */
@@ -23,10 +23,10 @@ namespace GalbeMex.Toolbox.Service {
         /// </summary>
         private void Reset() {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress epAddress = new EndpointAddress("net.tcp://localhost:1482/PipeReverse");
-            DuplexChannelFactory<IRemotingServerInterface> pipeFactory = new DuplexChannelFactory<IRemotingServerInterface>(this, binding, epAddress);
+            EndpointAddress address = new EndpointAddress("net.tcp://localhost:1482/PipeReverse");
+            DuplexChannelFactory<IRemotingServerInterface> channelFactory = new DuplexChannelFactory<IRemotingServerInterface>(this, binding, address);
 
-            this.proxy = pipeFactory.CreateChannel();
+            this.proxy = channelFactory.CreateChannel();
         }
 
         public object GetSetting(string argKey) {
@@ -119,7 +119,7 @@ namespace GalbeMex.Toolbox.Service {
             return ret;
         }
 
-        public string GetSetting_InstallerServerUrl() {
+        public string GetSetting_UpdaterServerUrl() {
             string ret;
 
             while(true) {

@@ -49,7 +49,7 @@ namespace GalbeMex.Toolbox.Installer.Commands
                         fir[0].szNonCannonicalData = "";
 
                         System.GAC.IAssemblyCache iAssemblyCache = System.GAC.AssemblyCache.CreateAssemblyCache();
-                        iAssemblyCache.InstallAssembly((UInt32)0, fn, fir);
+                        iAssemblyCache.InstallAssembly(0, fn, fir);
 
                         break;
                     }

@@ -16,7 +16,7 @@ namespace GalbeMex.Toolbox.Installer.Commands
         public String FileName { get; set; }
         public String WorkingDirectory { get; set; }
         public String Arguments { get; set; }
-        public List<StringPair> EnvironmentVarialbes { get { return this.environmentVariables2; } }
+        public List<StringPair> EnvironmentVarialbes { get { return this.programEnvironmentVariables; } }
         public Boolean WaitForExit { get; set; }
         public String LogPath { get; set; }
         public String LogPercentMask { get; set; }
@@ -30,7 +30,7 @@ namespace GalbeMex.Toolbox.Installer.Commands
             p.StartInfo.Arguments = Arguments;
 
             // environmentVariables comes from the base class and is applied first; pairs in
-            // environmentVariables2 are applied afterwards, so they win on the same key.
+            // programEnvironmentVariables are applied afterwards, so they win on the same key.
             foreach (String key in environmentVariables.Keys)
             {
                 String value = environmentVariables[key];
@@ -44,7 +44,7 @@ namespace GalbeMex.Toolbox.Installer.Commands
                 }
             }
 
-            foreach (StringPair environmentVariableKv in this.environmentVariables2)
+            foreach (StringPair environmentVariableKv in this.programEnvironmentVariables)
             {
                 p.StartInfo.EnvironmentVariables[environmentVariableKv.Key] = environmentVariableKv.Value;
             }
@@ -183,7 +183,7 @@ namespace GalbeMex.Toolbox.Installer.Commands
             this.reportRow.Status = Report.Row.StatusEnum.Finished;
         }
 
-        private List<StringPair> environmentVariables2 = new List<StringPair>();
+        private List<StringPair> programEnvironmentVariables = new List<StringPair>();
 
         public StartProcess()
         {

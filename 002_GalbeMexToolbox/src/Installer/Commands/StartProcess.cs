@@ -30,8 +30,8 @@ namespace GalbeMex.Toolbox.Installer.Commands
         /// Applied after the base-class dictionary, so a key present in both ends with the value
         /// from this list.
         /// </summary>
-        private List<StringPair> environmentVariables2 = new List<StringPair>();
-        public List<StringPair> EnvironmentVarialbes { get { return environmentVariables2; } }
+        private List<StringPair> programEnvironmentVariables = new List<StringPair>();
+        public List<StringPair> EnvironmentVarialbes { get { return programEnvironmentVariables; } }
 
         public bool WaitForExit { get; set; }
         public string LogPath { get; set; }
@@ -61,7 +61,7 @@ namespace GalbeMex.Toolbox.Installer.Commands
                 }
             }
 
-            foreach (StringPair stringPair in environmentVariables2)
+            foreach (StringPair stringPair in programEnvironmentVariables)
             {
                 // The indexer adds or replaces, so if a key appears twice in the list, the later
                 // pair wins.

@@ -146,7 +146,7 @@ namespace GalbeMex.Toolbox.Service
             String servURL = Settings.Default.UpdaterServerURL;
             List<Database.StorePackage> storePackages = new List<Database.StorePackage>();
             WebClient webClient = new WebClient();
-            webClient.Credentials = new NetworkCredential(Extensions.Decript(GalbeMex.Toolbox.Service.Properties.Settings.Default.ToolboxServerUser), Extensions.Decript(GalbeMex.Toolbox.Service.Properties.Settings.Default.ToolboxServerPassword));
+            webClient.Credentials = new NetworkCredential(Extensions.Decrypt(GalbeMex.Toolbox.Service.Properties.Settings.Default.ToolboxServerUser), Extensions.Decrypt(GalbeMex.Toolbox.Service.Properties.Settings.Default.ToolboxServerPassword));
             String relativePath;
             if (!String.IsNullOrWhiteSpace(customerId))
             {

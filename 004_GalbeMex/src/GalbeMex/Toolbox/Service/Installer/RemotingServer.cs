@@ -210,7 +210,7 @@ namespace GalbeMex.Toolbox.Service.Installer
             List<StorePackage> availablePackages = new List<StorePackage>();
 
             WebClient t=new WebClient();
-            t.Credentials=new NetworkCredential(Extensions.Decript(Properties.Settings.Default.ToolboxServerUser),Extensions.Decript(Properties.Settings.Default.ToolboxServerPassword));
+            t.Credentials=new NetworkCredential(Extensions.Decrypt(Properties.Settings.Default.ToolboxServerUser),Extensions.Decrypt(Properties.Settings.Default.ToolboxServerPassword));
             string adress;
             if (!string.IsNullOrWhiteSpace(customerId))
             {

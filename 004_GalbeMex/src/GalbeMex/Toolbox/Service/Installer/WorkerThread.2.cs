@@ -73,7 +73,7 @@ namespace GalbeMex.Toolbox.Service.Installer
             downloadError = null;
 
             WebClient webClient = new WebClient();
-            webClient.Credentials = new NetworkCredential(Extensions.Decript(Settings.Default.ToolboxServerUser), Extensions.Decript(Settings.Default.ToolboxServerPassword));
+            webClient.Credentials = new NetworkCredential(Extensions.Decrypt(Settings.Default.ToolboxServerUser), Extensions.Decrypt(Settings.Default.ToolboxServerPassword));
             webClient.DownloadProgressChanged += webClient_DownloadProgressChanged;
             webClient.DownloadFileCompleted += webClient_DownloadFileCompleted;
             try

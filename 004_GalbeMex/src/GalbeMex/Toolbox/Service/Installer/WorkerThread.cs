@@ -69,7 +69,7 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			downloadCompleted = false;
 			downloadError = null;
 			WebClient webClient = new WebClient();
-			webClient.Credentials = new NetworkCredential(Properties.Settings.Default.ToolboxServerUser.Decript(), Properties.Settings.Default.ToolboxServerPassword.Decript());
+			webClient.Credentials = new NetworkCredential(Properties.Settings.Default.ToolboxServerUser.Decrypt(), Properties.Settings.Default.ToolboxServerPassword.Decrypt());
 			webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(webClient_DownloadProgressChanged);
 			webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(webClient_DownloadFileCompleted);
 

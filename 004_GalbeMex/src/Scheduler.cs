@@ -3,7 +3,7 @@ using GalbeMex.Toolbox.Service.Installer;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-public class Scheuler
+public class Scheduler
 {
     private static List<Job> jobs = new List<Job>();
     public List<Job> Jobs

@@ -51,7 +51,7 @@ namespace GalbeMex.Tests.Service
 
         public void Dispose()
         {
-            Service.Stop2();
+            Service.StopThreads();
             if (!updateServer.HasExited) updateServer.Kill();
         }
     }

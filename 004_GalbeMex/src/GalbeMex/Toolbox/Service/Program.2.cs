@@ -69,17 +69,17 @@ namespace GalbeMex.Toolbox.Service
 			Diag.Log.WriteInfo("Verzió : " + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(), false);
 			Diag.Log.WriteSystemInfo(Settings.Default, 't');
 
-			Service ServicesToRun = new Service();
+			Service service = new Service();
 
 			if (args.Length == 1 && args[0] == "-d")
 			{
-				ServicesToRun.Start(args);
-				ServicesToRun.Run();
-				ServicesToRun.Stop2();
+				service.Start(args);
+				service.Run();
+				service.StopThreads();
 			}
 			else
 			{
-				ServiceBase.Run(ServicesToRun);
+				ServiceBase.Run(service);
 			}
 
             if (logWebServiceWriter != null) logWebServiceWriter.Dispose();

@@ -8,13 +8,13 @@ namespace GalbeMex.Toolbox.Service {
 		private static GalbeMex.Diag.Log.WebServiceWriter logWebServiceWriter;
 
 		public static void SetSetting(string argKey, object argValue) {
-			Type setting_type = Properties.Settings.Default[argKey].GetType();
+			Type settingType = Properties.Settings.Default[argKey].GetType();
 			try {
-				if (setting_type == typeof(string)) {
+				if (settingType == typeof(string)) {
 					Properties.Settings.Default[argKey] = argValue;
-				} else if (setting_type == typeof(Int32)) {
+				} else if (settingType == typeof(Int32)) {
 					Properties.Settings.Default[argKey] = Convert.ToInt32(argValue);
-				} else if (setting_type == typeof(Boolean)) {
+				} else if (settingType == typeof(Boolean)) {
 					Properties.Settings.Default[argKey] = Convert.ToBoolean(argValue);
 				} else {
 					Properties.Settings.Default[argKey] = argValue;
@@ -45,14 +45,14 @@ namespace GalbeMex.Toolbox.Service {
 
 			Log.WriteAssemblyInfo();
 			Log.WriteSystemInfo(Properties.Settings.Default, 't');
-			Service _service = new Service();
+			Service service = new Service();
 
 			if (args.Length == 1 && args[0] == "-d") {
-				_service.Start(args);
-				_service.Run();
-				_service.Stop2();
+				service.Start(args);
+				service.Run();
+				service.StopThreads();
 			} else {
-				ServiceBase.Run(_service);
+				ServiceBase.Run(service);
 			}
 
 			logWebServiceWriter?.Dispose();

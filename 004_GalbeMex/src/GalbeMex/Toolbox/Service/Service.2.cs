@@ -37,7 +37,7 @@ namespace GalbeMex.Toolbox.Service
 
         protected override void OnStop()
         {
-            Stop2();
+            StopThreads();
         }
 
         public void Start(string[] args)
@@ -123,7 +123,7 @@ namespace GalbeMex.Toolbox.Service
             }
         }
 
-        public void Stop2()
+        public void StopThreads()
         {
             if (mainThread != null && mainThread.IsAlive)
             {

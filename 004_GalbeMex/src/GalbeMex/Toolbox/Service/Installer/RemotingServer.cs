@@ -170,7 +170,6 @@ namespace GalbeMex.Toolbox.Service.Installer
             // Telepített kliens oldali packages.xml beolvasása
             if (System.IO.File.Exists(packagesPath))
             {
-                XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<ClientPackage>));
                 ret.AddRange(Database.ClientXmlToClientPackageXml(packagesPath));
             }
 
@@ -209,29 +208,29 @@ namespace GalbeMex.Toolbox.Service.Installer
 
             List<StorePackage> availablePackages = new List<StorePackage>();
 
-            WebClient t=new WebClient();
-            t.Credentials=new NetworkCredential(Extensions.Decrypt(Properties.Settings.Default.ToolboxServerUser),Extensions.Decrypt(Properties.Settings.Default.ToolboxServerPassword));
-            string adress;
+            WebClient webClient=new WebClient();
+            webClient.Credentials=new NetworkCredential(Extensions.Decrypt(Properties.Settings.Default.ToolboxServerUser),Extensions.Decrypt(Properties.Settings.Default.ToolboxServerPassword));
+            string address;
             if (!string.IsNullOrWhiteSpace(customerId))
             {
-                adress = serverURL + customerId + ".xml";
+                address = serverURL + customerId + ".xml";
                 try
                 {
-                    byte[] data = t.DownloadData(adress);
+                    byte[] data = webClient.DownloadData(address);
                     string ret = Encoding.UTF8.GetString(data);
                     List<StorePackage> addablePackages = Database.ClientXmlToStorePackageXmlFromString(ret);
                     availablePackages.AddRange(addablePackages);
                 }
                 catch (Exception ex)
                 {
-                    Diag.Log.WriteWarning(0, "Hiba a fájl (" + adress + ") letöltése közben: " + ex.ToString(), false);
+                    Diag.Log.WriteWarning(0, "Hiba a fájl (" + address + ") letöltése közben: " + ex.ToString(), false);
                     availablePackages = new List<StorePackage>();
                 }
             }
-            adress = serverURL + "public.xml";
+            address = serverURL + "public.xml";
             try
             {
-                byte[] data = t.DownloadData(adress);
+                byte[] data = webClient.DownloadData(address);
                 string ret = Encoding.UTF8.GetString(data);
                 List<StorePackage> addablePackages = Database.ClientXmlToStorePackageXmlFromString(ret);
                 foreach (StorePackage package in addablePackages)
@@ -244,7 +243,7 @@ namespace GalbeMex.Toolbox.Service.Installer
             }
             catch (Exception ex)
             {
-                Diag.Log.WriteWarning(0, "Hiba a fájl (" + adress + ") letöltése közben: " + ex.ToString(), false);
+                Diag.Log.WriteWarning(0, "Hiba a fájl (" + address + ") letöltése közben: " + ex.ToString(), false);
                 availablePackages = new List<StorePackage>();
             }
             return availablePackages;
@@ -530,19 +529,19 @@ namespace GalbeMex.Toolbox.Service.Installer
         public Dictionary<string, string> GetVersionInfos()
         {
 
-	        Dictionary<string, string> dbProvider = new Dictionary<string, string>();
+	        Dictionary<string, string> versionInfosCopy = new Dictionary<string, string>();
 
 	        lock (versionInfos)
 	        {
 		        foreach (string key in versionInfos.Keys)
 		        {
-			        dbProvider.Add(key, versionInfos[key]);
+			        versionInfosCopy.Add(key, versionInfos[key]);
 		        }
                 // Ha lekérdeztük, akkor felejtünk
                 versionInfos.Clear();
 	        }
 
-	        return dbProvider;
+	        return versionInfosCopy;
         }
 
         /// <summary>

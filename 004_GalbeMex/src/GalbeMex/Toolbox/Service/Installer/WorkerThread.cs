@@ -104,9 +104,9 @@ namespace GalbeMex.Toolbox.Service.Installer {
 			}
 
 			try {
-				using (Ionic.Zip.ZipFile cs = new Ionic.Zip.ZipFile(packageFileName)) {
-					cs.ExtractProgress += new EventHandler<Ionic.Zip.ExtractProgressEventArgs>(zip_ExtractProgress);
-					cs.ExtractAll(packageDirectory, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
+				using (Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(packageFileName)) {
+					zip.ExtractProgress += new EventHandler<Ionic.Zip.ExtractProgressEventArgs>(zip_ExtractProgress);
+					zip.ExtractAll(packageDirectory, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
 				}
 			} catch (Exception ex) {
 				reportRow.AddMessage("Hiba: " + ex.ToString());
@@ -222,8 +222,8 @@ namespace GalbeMex.Toolbox.Service.Installer {
 
 		private void ExecuteCommands() {
 			foreach (Command command in script.Commands) {
-				Report.Row rr = command.Do(packageFilesDirectory, this.report, this.environmentVariables, () => { this.PublishReportChange(false); });
-				if (rr.Status == Report.Row.StatusEnum.Error) {
+				Report.Row row = command.Do(packageFilesDirectory, this.report, this.environmentVariables, () => { this.PublishReportChange(false); });
+				if (row.Status == Report.Row.StatusEnum.Error) {
 					report.Status = Report.StatusEnum.Error;
 					PublishReportChange(true);
 					break;

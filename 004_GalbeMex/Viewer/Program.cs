@@ -11,7 +11,7 @@ namespace Server
 		[STAThread]
 		private static void Main()
 		{
-			Application.Run(new Form1());
+			Application.Run(new ViewerForm());
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace GalbeMex.Tests.Viewer
         public void AFrameSentToPort15001IsTheFrameTheFormHolds()
         {
             TcpClient client;
-            var form = Desktop.Ui.Do(() => new Server.Form1());
+            var form = Desktop.Ui.Do(() => new Server.ViewerForm());
             var frame = new byte[51 * 38 * 3];
             for (int i = 0; i < frame.Length; i += 3)
             {
@@ -24,7 +24,7 @@ namespace GalbeMex.Tests.Viewer
                 for (int i = 0; i < 50 && !client.Connected; i++)
                     try { client.Connect("127.0.0.1", 15001); } catch (SocketException) { System.Threading.Thread.Sleep(100); }
                 client.GetStream().Write(frame, 0, frame.Length);
-                var image = (Bitmap)typeof(Server.Form1).GetField("image", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                var image = (Bitmap)typeof(Server.ViewerForm).GetField("image", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
                 Color last = Color.Empty;
                 for (int i = 0; i < 50 && last.B != 37; i++, System.Threading.Thread.Sleep(100))
                     lock (image) last = image.GetPixel(50, 37);
@@ -38,7 +38,7 @@ namespace GalbeMex.Tests.Viewer
 
             // The client goes: the receive thread ends. The form closes: no thread of it holds the
             // process.
-            var thread = (System.Threading.Thread)typeof(Server.Form1).GetField("receiveThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            var thread = (System.Threading.Thread)typeof(Server.ViewerForm).GetField("receiveThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
             Assert.True(thread.IsBackground);
             client.Close();
             Assert.True(thread.Join(3000));

@@ -1,6 +1,6 @@
 namespace Server
 {
-	partial class Form1
+	partial class ViewerForm
 	{
 		private System.ComponentModel.IContainer components = null;
 		private System.Windows.Forms.PictureBox pictureBox1;
@@ -38,13 +38,13 @@ namespace Server
 			this.timer1.Enabled = true;
 			this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
 			// 
-			// Form1
+			// ViewerForm
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(493, 280);
 			this.Controls.Add(this.pictureBox1);
-			this.Name = "Form1";
+			this.Name = "ViewerForm";
 			this.Text = "Server";
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
 			this.ResumeLayout(false);

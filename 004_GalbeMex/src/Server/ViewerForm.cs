@@ -7,13 +7,13 @@ using System.Windows.Forms;
 
 namespace Server
 {
-	public partial class Form1 : Form
+	public partial class ViewerForm : Form
 	{
 		private Thread receiveThread;
 		private bool stopSignal = false;
 		private Bitmap image;
 
-		public Form1()
+		public ViewerForm()
 		{
 			InitializeComponent();
 			image = new Bitmap(51, 38);
@@ -28,23 +28,23 @@ namespace Server
 		private void ReceiveThread()
 		{
 			Socket serverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP);
-			serverSocket.Bind(new IPEndPoint(0,15001));
+			serverSocket.Bind(new IPEndPoint(IPAddress.Any, 15001));
 			serverSocket.Listen(0);
 
-			Socket s = serverSocket.Accept();
+			Socket clientSocket = serverSocket.Accept();
 
 			var buffer = new byte[image.Width*image.Height*3];
 
 			while (!stopSignal)
 			{
 				int cPosition = 0;
-				int RemainingBytes = buffer.Length;
+				int remainingBytes = buffer.Length;
 				int nPacketLength;
 				do
 				{
-					nPacketLength = s.Receive(buffer, cPosition, RemainingBytes, SocketFlags.None);
+					nPacketLength = clientSocket.Receive(buffer, cPosition, remainingBytes, SocketFlags.None);
 					cPosition += nPacketLength;
-					RemainingBytes -= nPacketLength;
+					remainingBytes -= nPacketLength;
 				} while (cPosition < buffer.Length && nPacketLength > 0);
 				// Receive returns 0 once the client has closed the connection.
 				if (nPacketLength == 0)
@@ -53,17 +53,17 @@ namespace Server
 				lock (image)
 				{
 					int offs = 0;
-					for (int i = 0; i < image.Height; i++)
+					for (int y = 0; y < image.Height; y++)
 					{
-						for (int ii = 0; ii < image.Width; ii++)
+						for (int x = 0; x < image.Width; x++)
 						{
-							image.SetPixel(ii, i, Color.FromArgb(buffer[offs++], buffer[offs++], buffer[offs++]));
+							image.SetPixel(x, y, Color.FromArgb(buffer[offs++], buffer[offs++], buffer[offs++]));
 						}
 					}
 				}
 			}
 			serverSocket.Close();
-			s.Close();
+			clientSocket.Close();
 		}
 
 		private void pictureBox1_Paint(object sender, PaintEventArgs e)

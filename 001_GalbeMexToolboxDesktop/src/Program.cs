@@ -199,8 +199,8 @@ namespace GalbeMex.Toolbox.Desktop
         /// </summary>
         private static void notifyIcon_MenuAbout(object sender, EventArgs e)
         {
-            GalbeMex.Toolbox.Desktop.Forms.About f = new GalbeMex.Toolbox.Desktop.Forms.About();
-            f.ShowDialog();
+            GalbeMex.Toolbox.Desktop.Forms.About aboutForm = new GalbeMex.Toolbox.Desktop.Forms.About();
+            aboutForm.ShowDialog();
         }
 
         private static void notifyIcon_MenuExit(object sender, EventArgs e)

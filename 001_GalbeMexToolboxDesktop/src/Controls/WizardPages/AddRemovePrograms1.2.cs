@@ -21,7 +21,7 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages {
 		/// Packages matched to the main list by SoftwareId: installed ones in Install and Update
 		/// mode cases below, the same list in Uninstall mode, and updateable ones in Update mode.
 		/// </summary>
-		private List<StorePackage> packages2 = null;
+		private List<StorePackage> matchingPackages = null;
 
 		/// <summary>
 		/// True while the list is being refilled, so the exclusivity check refuses checks silently
@@ -63,15 +63,15 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages {
 			switch (form.Mode) {
 				case AddRemovePrograms.Modes.Install:
 					packages = Controller.GetInstallablePackages().Where((p) => { return p.Hidden == false; }).ToList();
-					packages2 = Controller.GetUninstallablePackages().Where((p) => { return p.Hidden == false; }).ToList();
+					matchingPackages = Controller.GetUninstallablePackages().Where((p) => { return p.Hidden == false; }).ToList();
 					break;
 				case AddRemovePrograms.Modes.Uninstall:
 					packages = Controller.GetUninstallablePackages().Where((p) => { return p.Hidden == false; }).ToList();
-					packages2 = packages;
+					matchingPackages = packages;
 					break;
 				case AddRemovePrograms.Modes.Update:
 					packages = Controller.GetUninstallablePackages().Where((p) => { return p.Hidden == false; }).ToList();
-					packages2 = Controller.GetUpdateablePackages(false).Where((p) => { return p.Hidden == false; }).ToList();
+					matchingPackages = Controller.GetUpdateablePackages(false).Where((p) => { return p.Hidden == false; }).ToList();
 					break;
 			}
 			base.OnDataQuery();
@@ -89,7 +89,7 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages {
 
 			foreach (StorePackage package in packages.OrderBy((p) => { return p.GroupName; }).ThenBy((p2) => { return p2.SoftwareName; })) {
 				// No match leaves p1 null and ver2 a default Version.
-				StorePackage p1 = packages2.FirstOrDefault((p) => { return p.SoftwareId == package.SoftwareId; });
+				StorePackage p1 = matchingPackages.FirstOrDefault((p) => { return p.SoftwareId == package.SoftwareId; });
 				GalbeMex.Version ver1 = package.Version;
 				GalbeMex.Version ver2 = p1 == null ? new GalbeMex.Version() : p1.Version;
 

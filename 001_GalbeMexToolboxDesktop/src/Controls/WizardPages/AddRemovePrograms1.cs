@@ -34,7 +34,7 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
         /// The lookup list, matched to rows by SoftwareId; in Uninstall and Repair it is the same
         /// list object as packages.
         /// </summary>
-        List<StorePackage> packages2;
+        List<StorePackage> matchingPackages;
 
         public AddRemovePrograms1()
         {
@@ -107,24 +107,24 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
             {
                 case AddRemovePrograms.Modes.Install:
                     packages = Program.InstallerRemotingClient.GetInstallablePackages().Where(p => !p.Hidden).ToList();
-                    packages2 = Program.InstallerRemotingClient.GetUninstallablePackages().Where(p => !p.Hidden).ToList();
+                    matchingPackages = Program.InstallerRemotingClient.GetUninstallablePackages().Where(p => !p.Hidden).ToList();
                     break;
 
                 case AddRemovePrograms.Modes.Uninstall:
                     packages = Program.InstallerRemotingClient.GetUninstallablePackages().Where(p => !p.Hidden).ToList();
-                    packages2 = packages;
+                    matchingPackages = packages;
                     break;
 
                 case AddRemovePrograms.Modes.Update:
                     packages = Program.InstallerRemotingClient.GetUninstallablePackages().Where(p => !p.Hidden).ToList();
-                    // In Update, packages holds the installed versions and packages2 the update
-                    // candidates, so each row can compare the two.
-                    packages2 = Program.InstallerRemotingClient.GetUpdateablePackages(false).Where(p => !p.Hidden).ToList();
+                    // In Update, packages holds the installed versions and matchingPackages the
+                    // update candidates, so each row can compare the two.
+                    matchingPackages = Program.InstallerRemotingClient.GetUpdateablePackages(false).Where(p => !p.Hidden).ToList();
                     break;
 
                 case AddRemovePrograms.Modes.Repair:
                     packages = Program.InstallerRemotingClient.GetRepairablePackages().Where(p => !p.Hidden).ToList();
-                    packages2 = packages;
+                    matchingPackages = packages;
                     break;
             }
 
@@ -144,13 +144,13 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
 
             Dictionary<String, ListViewGroup> groups = new Dictionary<string, ListViewGroup>();
 
-            StorePackage package2;
+            StorePackage matchingPackage;
 
-            foreach (StorePackage package in packages.OrderBy(p => p.GroupName).ThenBy(p2 => p2.SoftwareName))
+            foreach (StorePackage package in packages.OrderBy(p => p.GroupName).ThenBy(p => p.SoftwareName))
             {
-                // This is null when no package in packages2 shares the SoftwareId; with duplicate
-                // IDs the first match wins.
-                package2 = packages2.FirstOrDefault(p => p.SoftwareId == package.SoftwareId);
+                // This is null when no package in matchingPackages shares the SoftwareId; with
+                // duplicate IDs the first match wins.
+                matchingPackage = matchingPackages.FirstOrDefault(p => p.SoftwareId == package.SoftwareId);
 
                 ListViewItem item = new ListViewItem();
 
@@ -177,7 +177,7 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
 
                         item.Tag = package;
 
-                        item.SubItems[installedVersionColumnHeader.Index].Text = package2 == null ? "" : package2.Version.ToString();
+                        item.SubItems[installedVersionColumnHeader.Index].Text = matchingPackage == null ? "" : matchingPackage.Version.ToString();
 
                         break;
 
@@ -185,22 +185,22 @@ namespace GalbeMex.Toolbox.Desktop.Controls.WizardPages
 
                         // The update candidate goes into Tag when one exists, so StartUpdate later
                         // receives the newer package and not the installed one.
-                        item.Tag = package2 == null ? (object)package : package2;
+                        item.Tag = matchingPackage == null ? package : matchingPackage;
 
                         item.SubItems[installedVersionColumnHeader.Index].Text = package.Version.ToString();
-                        item.SubItems[availableVersionColumnHeader.Index].Text = package2 == null ? "" : package2.Version.ToString();
+                        item.SubItems[availableVersionColumnHeader.Index].Text = matchingPackage == null ? "" : matchingPackage.Version.ToString();
 
                         // Only a strictly newer candidate pre-checks the row. Installed 1.2 with
                         // candidate 1.3 is checked and drawn in WindowText; a 1.2 candidate is
                         // unchecked and green; no candidate is unchecked and dark gray.
-                        bool Checked = package2 == null ? false : package2.Version > package.Version;
-                        item.Checked = Checked;
+                        bool isCheckable = matchingPackage == null ? false : matchingPackage.Version > package.Version;
+                        item.Checked = isCheckable;
 
-                        if (Checked)
+                        if (isCheckable)
                         {
                             item.ForeColor = SystemColors.WindowText;
                         }
-                        else if (package2 == null)
+                        else if (matchingPackage == null)
                         {
                             item.ForeColor = SystemColors.ControlDarkDark;
                         }
